@@ -24,7 +24,7 @@ namespace ZenriRel.FileFormats
 
             // The loader creates the GL texture itself and needs the device and rendering contexts
             // to do so.
-            readExr(fileName.ToCharArray(), out glImageHandle, EngineCore.Instance.hDCContent, EngineCore.Instance.hRCContent, out width, out height);
+            readExr((fileName + "\0").ToCharArray(), out glImageHandle, EngineCore.Instance.hDCContent, EngineCore.Instance.hRCContent, out width, out height);
 
             // Unit 0 is made active before binding so the new texture is attached to a known unit.
             Gl.glActiveTextureARB(Gl.GL_TEXTURE0_ARB);
@@ -35,7 +35,8 @@ namespace ZenriRel.FileFormats
         }
 
         /// <summary>
-        /// Calls a native library that must be found at runtime; strings are passed as char arrays.
+        /// Calls a native library that must be found at runtime; strings are passed as char arrays,
+        /// which carry no terminating zero of their own.
         /// </summary>
         [DllImport("OpenEXR Loader.dll")]
         public static extern int readExr(char[] fileName, out int glImageHandle, IntPtr hDC, IntPtr hRC, out int dimx, out int dimy);

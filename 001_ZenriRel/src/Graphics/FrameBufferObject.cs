@@ -76,6 +76,7 @@ namespace ZenriRel.Graphics
             }
             currentTexture = textures[0];
             mEffects.Add("rendertoscreen", Singleton<EngineCore>.Instance.effMgrContent.getValue("shader/fbo"));
+            mEffects.Add("saveluminance", Singleton<EngineCore>.Instance.effMgrContent.getValue("shader/saveluminance"));
             fboDepthBuffer tmp = new fboDepthBuffer();
             tmp.depthBuffer = mDepthBuffer;
             tmp.fboHandle = mFboHandle;
@@ -116,6 +117,7 @@ namespace ZenriRel.Graphics
             }
             currentTexture = textures[0];
             mEffects.Add("rendertoscreen", Singleton<EngineCore>.Instance.effMgrContent.getValue("shader/fbo"));
+            mEffects.Add("saveluminance", Singleton<EngineCore>.Instance.effMgrContent.getValue("shader/saveluminance"));
             fboDepthBuffer tmp = new fboDepthBuffer();
             tmp.depthBuffer = mDepthBuffer;
             tmp.fboHandle = mFboHandle;
@@ -252,7 +254,7 @@ namespace ZenriRel.Graphics
             Singleton<EngineCore>.Instance.mRenderStateManagerContent.loadIdentities();
             Effect eff;
             // what must name an effect held in mEffects. Otherwise eff stays null and the next
-            // call throws. Only "rendertoscreen" is added in this class.
+            // call throws. Only "rendertoscreen" and "saveluminance" are added in this class.
             mEffects.TryGetValue(what, out eff);
 
             eff.enableVertexProgram();
@@ -963,7 +965,7 @@ namespace ZenriRel.Graphics
             // The timer value is divided by 1,000,000 before use. The exponent 60 * temp therefore
             // equals 1 when temp is 1/60.
             float temp = (float)(Singleton<EngineCore>.Instance.mTimerContent.getElapsedTime() / 1000000.0f);
-            newadaptation = lastframeluminance + (currentframeluminance - lastframeluminance) * (float)(1.0 - Math.Pow(0.97f, 60f * temp));
+            newadaptation = lastframeluminance + (currentframeluminance - lastframeluminance) * (float)(1.0 - System.Math.Pow(0.97f, 60f * temp));
             // The blended value is published for the tone-mapping pass. currentframeluminance is
             // only refreshed by the 1-pixel passes, so it must run before this.
             Singleton<EngineCore>.Instance.mRenderStateManagerContent.mAdaptedLumContent = newadaptation;

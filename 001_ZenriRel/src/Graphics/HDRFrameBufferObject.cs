@@ -784,7 +784,7 @@ public class HDRFrameBufferObject
 		float adaptationtime = (float)(Singleton<EngineCore>.Instance.mTimerContent.getElapsedTime()/1000000f);
 		// The factor stays in 0..1 for non-negative elapsed time, so the result lies between the
 		// old adaptation and the current luminance. At zero elapsed time it does not change.
-		newadaptation = lastframeluminance + ((currentframeluminance - lastframeluminance) * (float)(1.00f - Math.Pow(0.97f, 60*adaptationtime)));
+		newadaptation = lastframeluminance + ((currentframeluminance - lastframeluminance) * (float)(1.00f - System.Math.Pow(0.97f, 60*adaptationtime)));
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.mAdaptedLumContent = newadaptation;
 	}
 	/// <summary>

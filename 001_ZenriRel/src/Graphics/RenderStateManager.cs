@@ -169,7 +169,7 @@ namespace ZenriRel.Graphics
         public void disableZWrite()
         {
             // Depth testing keeps running; only writes to the depth buffer stop.
-            Gl.glDepthMask(Gl.GL_FALSE);
+            Gl.glDepthMask(false);
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace ZenriRel.Graphics
         /// </summary>
         public void enableZWrite()
         {
-            Gl.glDepthMask(Gl.GL_TRUE);
+            Gl.glDepthMask(true);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace ZenriRel.Graphics
         /// </summary>
         public void disableColorWrite()
         {
-            Gl.glColorMask(Gl.GL_FALSE,Gl.GL_FALSE, Gl.GL_FALSE, Gl.GL_FALSE);
+            Gl.glColorMask(false,false, false, false);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace ZenriRel.Graphics
         /// </summary>
         public void enableColorWrite()
         {
-            Gl.glColorMask(Gl.GL_TRUE, Gl.GL_TRUE, Gl.GL_TRUE, Gl.GL_TRUE);
+            Gl.glColorMask(true, true, true, true);
         }
 
         /// <summary>
@@ -202,9 +202,9 @@ namespace ZenriRel.Graphics
         public void disableColorAndZWrite()
         {
             //forbids writing to Z buffer
-            Gl.glDepthMask(Gl.GL_FALSE);
+            Gl.glDepthMask(false);
             //color channels are not write permited
-            Gl.glColorMask(Gl.GL_FALSE, Gl.GL_FALSE, Gl.GL_FALSE, Gl.GL_FALSE);
+            Gl.glColorMask(false, false, false, false);
         }
 
 
@@ -214,9 +214,9 @@ namespace ZenriRel.Graphics
         public void enableColorAndZWrite()
         {
             //allows writing to Z buffer
-            Gl.glDepthMask(Gl.GL_TRUE);
+            Gl.glDepthMask(true);
             //color channels are write permited
-            Gl.glColorMask(Gl.GL_TRUE, Gl.GL_TRUE, Gl.GL_TRUE, Gl.GL_TRUE);
+            Gl.glColorMask(true, true, true, true);
         }
 
         /// <summary>

@@ -223,23 +223,19 @@ namespace ZenriRel.Math
 											{
 												s = 2.0f * Utilities.fsqrtf(1f + m[0] - m[5] - m[10]);
 
-												// This branch uses 0.5f / s where loadFromMatrix3
-												// uses 0.25f * s, and it sums instead of subtracting
-												// off-diagonal terms for this.s, so the two loaders
-												// are not mirror images.
-												v.x = 0.5f / s;
+												v.x = 0.25f * s;
 												v.y = (m[1] + m[4]) / s;
 												v.z = (m[2] + m[8]) / s;
-												this.s = (m[6] + m[9]) / s;
+												this.s = (m[6] - m[9]) / s;
 											}
 											else if(m[5] > m[10])
 											{
 												s = 2.0f * Utilities.fsqrtf(1f + m[5] - m[0] - m[10]);
 
 												v.x = (m[1] + m[4]) / s;
-												v.y = 0.5f / s;
+												v.y = 0.25f * s;
 												v.z = (m[6] + m[9]) / s;
-												this.s = ((m[2] + m[8]) / s);
+												this.s = ((m[8] - m[2]) / s);
 											}
 											else
 											{
@@ -247,8 +243,8 @@ namespace ZenriRel.Math
 
 												v.x = (m[2] + m[8]) / s;
 												v.y = (m[6] + m[9]) / s;
-												v.z = 0.5f / s;
-												this.s = (m[1] + m[4]) / s;
+												v.z = 0.25f * s;
+												this.s = (m[1] - m[4]) / s;
 											}
 										}
 									}

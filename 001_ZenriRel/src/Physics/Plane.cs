@@ -50,9 +50,7 @@ namespace ZenriRel.Physics
 						{
 							// Tolerance of 1e-5 around the plane returns 0.
 							float	m_delta = (float)(1 * System.Math.Pow(10,-5));		//precision
-							// Distance is not subtracted, so this classifies against a parallel
-							// plane through the origin.
-							float	m_test = mNormal * m_Point;					//normal dot product point
+							float	m_test = mNormal * m_Point - mDistance;		//normal dot product point minus distance
 							if(m_test > m_delta)							//if the result is > 0 the point is in front of the plane
 							{
 								return 1;
