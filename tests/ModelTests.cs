@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Text;
+using Tao.OpenGl;
+using Xunit;
+using ZenriRel.Base;
+using ZenriRel.FileFormats;
+using ZenriRel.Graphics;
+
+namespace ZenriRel.Tests
+{
+    [Collection("GL")]
+    public class ModelTests
+    {
+        private readonly GlFixture gl;
+
+        public ModelTests(GlFixture gl)
+        {
+            this.gl = gl;
+        }
+
+        /// <summary>
+        /// Writes a .model file (layout at the top of SUXLod.cs) into the temp folder: materials
+        /// named name0, name1, ... with the given scripts, and one lod holding a cube from -0.5 to
+        /// 0.5 drawn with material 0.
+        /// </summary>
+        private static string WriteModel(string name, string version, params string[][] scripts)
+        {
+            string file = Path.Combine(Path.GetTempPath(), name + ".model");
+            using (var w = new BinaryWriter(File.Create(file), Encoding.ASCII))
+            {
+                Action<string> str = s => { w.Write(s.Length); w.Write(s.ToCharArray()); };
+                w.Write(version.ToCharArray());
+                str(name);
+                w.Write(scripts.Length);
+                for (int i = 0; i < scripts.Length; i++)
+                {
+                    str(name + i);
+                    str("");
+                    w.Write(scripts[i].Length);
+                    foreach (string line in scripts[i])
+                        str(line);
+                }
+                w.Write(1);
+                foreach (float f in new[] { -0.5f, -0.5f, -0.5f, 0.5f, 0.5f, 0.5f, 0.87f })
+                    w.Write(f);
+                w.Write(1);
+                w.Write(0);
+                w.Write(8);
+                for (int v = 0; v < 8; v++)
+                {
+                    w.Write((v & 1) - 0.5f);
+                    w.Write((v >> 1 & 1) - 0.5f);
+                    w.Write((v >> 2 & 1) - 0.5f);
+                }
+                for (int v = 0; v < 8 * 5; v++)
+                    w.Write(0f);
+                int[] cube = { 0, 1, 3, 0, 3, 2, 4, 5, 7, 4, 7, 6, 0, 1, 5, 0, 5, 4,
+                               2, 3, 7, 2, 7, 6, 0, 2, 6, 0, 6, 4, 1, 3, 7, 1, 7, 5 };
+                w.Write(cube.Length);
+                foreach (int i in cube)
+                    w.Write(i);
+            }
+            return file;
+        }
+
+        /// <summary>Writes a 2x2 24-bit BMP into the temp folder.</summary>
+        private static string WriteBmp()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "zr_texture.bmp");
+            using (var w = new BinaryWriter(File.Create(file)))
+            {
+                w.Write(Encoding.ASCII.GetBytes("BM"));
+                foreach (int i in new[] { 70, 0, 54, 40, 2, 2 })
+                    w.Write(i);
+                w.Write((short)1);
+                w.Write((short)24);
+                foreach (int i in new[] { 0, 16, 2835, 2835, 0, 0 })
+                    w.Write(i);
+                w.Write(new byte[] { 0, 0, 255, 0, 255, 0, 0, 0, 255, 0, 0, 255, 255, 255, 0, 0 });
+            }
+            return file;
+        }
+
+        private static string[] ColorPass(string effect)
+        {
+            return new[] { "effect \"" + effect + "\";", "colorpass;", "texture 0 \"colormap\" \"" + WriteBmp() + "\";" };
+        }
+
+        [Fact]
+        public void ModelLoadsWithBoundsAndDraws()
+        {
+            gl.Run(() =>
+            {
+                Model model = EngineCore.Instance.modMgrContent.getValue(WriteModel("zr_box", "SUX____1", ColorPass("zr_none")));
+                Assert.Equal(new[] { -0.5f, -0.5f, -0.5f }, model.getBoundingBox(0).mMinContent.toFloatArray());
+                Assert.Equal(new[] { 0.5f, 0.5f, 0.5f }, model.getBoundingBox(0).mMaxContent.toFloatArray());
+                Assert.Equal(0.87f, model.getBoundingSphereRadius(0));
+
+                Gl.glViewport(0, 0, GlFixture.Size, GlFixture.Size);
+                Gl.glMatrixMode(Gl.GL_PROJECTION);
+                Gl.glLoadIdentity();
+                Gl.glMatrixMode(Gl.GL_MODELVIEW);
+                Gl.glLoadIdentity();
+                foreach (int cap in new[] { Gl.GL_LIGHTING, Gl.GL_TEXTURE_2D, Gl.GL_DEPTH_TEST, Gl.GL_CULL_FACE, Gl.GL_BLEND })
+                    Gl.glDisable(cap);
+                Gl.glColor3f(1, 1, 1);
+                Gl.glClearColor(0, 0, 0, 0);
+                Effect effect = EngineCore.Instance.effMgrContent.getValue("zr_none");
+                foreach (Action draw in new Action[] { () => model.draw(0), () => model.draw(0, effect), () => model.drawGeometryOnly(0) })
+                {
+                    Gl.glClear(Gl.GL_COLOR_BUFFER_BIT);
+                    draw();
+                    Assert.Equal(255, GlFixture.ReadPixel(32, 32)[0]);
+                    Assert.Equal(0, GlFixture.ReadPixel(4, 4)[0]);
+                }
+            });
+        }
+
+        [Fact]
+        public void WrongVersionAndLodPastLastAreRefused()
+        {
+            gl.Run(() =>
+            {
+                Assert.Throws<SystemException>(() => EngineCore.Instance.modMgrContent.getValue(WriteModel("zr_badversion", "SUX____2")));
+
+                Model model = EngineCore.Instance.modMgrContent.getValue(WriteModel("zr_box", "SUX____1", ColorPass("zr_none")));
+                Assert.Throws<SystemException>(() => model.getBoundingBox(1));
+                Assert.Throws<SystemException>(() => model.getBoundingSphereRadius(1));
+                Gl.glClear(Gl.GL_COLOR_BUFFER_BIT);
+                model.draw(1);
+                Assert.Equal(0, GlFixture.ReadPixel(32, 32)[0]);
+            });
+        }
+
+        [Fact]
+        public void MaterialsKeepEffectAndColorpassTextures()
+        {
+            gl.Run(() =>
+            {
+                EngineCore.Instance.modMgrContent.getValue(WriteModel("zr_mats", "SUX____1",
+                    ColorPass("zr_none"), new[] { "effect \"zr_shadow\";", "shadowvolume;" }));
+                int bound;
+                Gl.glGetIntegerv(Gl.GL_TEXTURE_BINDING_2D, out bound);
+                Assert.Equal(0, bound);
+
+                Material shadow = EngineCore.Instance.matMgrContent.getValue("zr_mats1");
+                Assert.Same(EngineCore.Instance.effMgrContent.getValue("zr_shadow"), shadow.mEffectContent);
+                Assert.Null(shadow.mImagesContent);
+                Assert.Null(shadow.glImagesHandlesContent);
+
+                Material color = EngineCore.Instance.matMgrContent.getValue("zr_mats0");
+                int texture = EngineCore.Instance.imgMgrContent.getValue(WriteBmp()).glImageHandleContent;
+                Assert.Equal(new[] { texture }, color.glImagesHandlesContent);
+                int width;
+                Gl.glBindTexture(Gl.GL_TEXTURE_2D, texture);
+                Gl.glGetTexLevelParameteriv(Gl.GL_TEXTURE_2D, 0, Gl.GL_TEXTURE_WIDTH, out width);
+                Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
+                Assert.Equal(2, width);
+            });
+        }
+    }
+}
