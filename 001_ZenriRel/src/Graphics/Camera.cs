@@ -117,9 +117,8 @@ namespace ZenriRel.Graphics
         public void updateProjMatrix()
         {
 	       // Column-major perspective matrix in the gluPerspective layout, built from the
-	       // cotangent of half the field of view; with the 45 degree default Utilities.fcotf
-	       // receives 22.5.
-	       float fCotFovDiv2 = Utilities.fcotf(mFOV / 2.0f);
+	       // cotangent of half the field of view (in degrees, so turned into radians first).
+	       float fCotFovDiv2 = Utilities.fcotf(Utilities.degreesToRadians(mFOV / 2.0f));
 
 	       mProjMatrix[0] =  fCotFovDiv2 / mAspectRatio;
 	       mProjMatrix[5] =  fCotFovDiv2;
