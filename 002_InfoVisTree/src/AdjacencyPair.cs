@@ -150,7 +150,7 @@ namespace InfoVis.Tree
         public bool intersectWithLine(Vector3 m_StartPoint, Vector3 m_End)
         {
             // perform linewise
-            for (int i = 0; i < mCurvePoints.Count - 2; i++)
+            for (int i = 0; i < mCurvePoints.Count - 1; i++)
             {
                 Vector3 A = mCurvePoints[i];
                 Vector3 B = mCurvePoints[i + 1];
