@@ -13,7 +13,6 @@ namespace FMOD
     {
         OK,
         ERR_FILE_NOTFOUND,
-        ERR_UNINITIALIZED,
     }
 
     /// <summary>
@@ -89,7 +88,6 @@ namespace FMOD
             {
                 case RESULT.OK: return "No errors.";
                 case RESULT.ERR_FILE_NOTFOUND: return "File not found.";
-                case RESULT.ERR_UNINITIALIZED: return "The system was not initialized.";
                 default: return "Unknown error.";
             }
         }
@@ -120,30 +118,11 @@ namespace FMOD
             return RESULT.OK;
         }
 
-        /// <summary>
-        /// Stand-in read-back of init: whether it ran, and with what.
-        /// </summary>
-        public RESULT getInitialized(ref bool initialized, ref int maxchannels, ref INITFLAG flags)
-        {
-            initialized = mInitialized;
-            maxchannels = mMaxChannels;
-            flags = mFlags;
-            return RESULT.OK;
-        }
-
         public RESULT set3DSettings(float dopplerscale, float distancefactor, float rolloffscale)
         {
             mDopplerScale = dopplerscale;
             mDistanceFactor = distancefactor;
             mRolloffScale = rolloffscale;
-            return RESULT.OK;
-        }
-
-        public RESULT get3DSettings(ref float dopplerscale, ref float distancefactor, ref float rolloffscale)
-        {
-            dopplerscale = mDopplerScale;
-            distancefactor = mDistanceFactor;
-            rolloffscale = mRolloffScale;
             return RESULT.OK;
         }
 
@@ -153,15 +132,6 @@ namespace FMOD
             mListenerVel = vel;
             mListenerForward = forward;
             mListenerUp = up;
-            return RESULT.OK;
-        }
-
-        public RESULT get3DListenerAttributes(int listener, ref VECTOR pos, ref VECTOR vel, ref VECTOR forward, ref VECTOR up)
-        {
-            pos = mListenerPos;
-            vel = mListenerVel;
-            forward = mListenerForward;
-            up = mListenerUp;
             return RESULT.OK;
         }
 
@@ -175,10 +145,6 @@ namespace FMOD
         /// </summary>
         public RESULT createSound(string name, MODE mode, ref Sound sound)
         {
-            if (!mInitialized)
-            {
-                return RESULT.ERR_UNINITIALIZED;
-            }
             if (!File.Exists(name))
             {
                 return RESULT.ERR_FILE_NOTFOUND;
@@ -220,23 +186,10 @@ namespace FMOD
             return RESULT.OK;
         }
 
-        public RESULT getMode(ref MODE mode)
-        {
-            mode = mMode;
-            return RESULT.OK;
-        }
-
         public RESULT set3DMinMaxDistance(float min, float max)
         {
             mMinDistance = min;
             mMaxDistance = max;
-            return RESULT.OK;
-        }
-
-        public RESULT get3DMinMaxDistance(ref float min, ref float max)
-        {
-            min = mMinDistance;
-            max = mMaxDistance;
             return RESULT.OK;
         }
     }
@@ -261,22 +214,9 @@ namespace FMOD
             return RESULT.OK;
         }
 
-        public RESULT get3DAttributes(ref VECTOR pos, ref VECTOR vel)
-        {
-            pos = mPos;
-            vel = mVel;
-            return RESULT.OK;
-        }
-
         public RESULT setPaused(bool paused)
         {
             mPaused = paused;
-            return RESULT.OK;
-        }
-
-        public RESULT getPaused(ref bool paused)
-        {
-            paused = mPaused;
             return RESULT.OK;
         }
 
@@ -286,24 +226,9 @@ namespace FMOD
             return RESULT.OK;
         }
 
-        public RESULT getMute(ref bool mute)
-        {
-            mute = mMute;
-            return RESULT.OK;
-        }
-
         public RESULT stop()
         {
             mStopped = true;
-            return RESULT.OK;
-        }
-
-        /// <summary>
-        /// True until stop; a paused channel still counts as playing.
-        /// </summary>
-        public RESULT isPlaying(ref bool isplaying)
-        {
-            isplaying = !mStopped;
             return RESULT.OK;
         }
     }
