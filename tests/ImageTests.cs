@@ -17,7 +17,7 @@ namespace ZenriRel.Tests
         }
 
         /// <summary>Writes a 2x2 24-bit BMP (rows padded to 8 bytes) and returns its path.</summary>
-        private static string WriteBmp()
+        internal static string WriteBmp()
         {
             string path = Path.Combine(Path.GetTempPath(), "image" + Guid.NewGuid().ToString("N") + ".bmp");
             using (var w = new BinaryWriter(File.Create(path)))

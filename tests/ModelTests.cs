@@ -64,27 +64,11 @@ namespace ZenriRel.Tests
             return file;
         }
 
-        /// <summary>Writes a 2x2 24-bit BMP into the temp folder.</summary>
-        private static string WriteBmp()
-        {
-            string file = Path.Combine(Path.GetTempPath(), "zr_texture.bmp");
-            using (var w = new BinaryWriter(File.Create(file)))
-            {
-                w.Write(Encoding.ASCII.GetBytes("BM"));
-                foreach (int i in new[] { 70, 0, 54, 40, 2, 2 })
-                    w.Write(i);
-                w.Write((short)1);
-                w.Write((short)24);
-                foreach (int i in new[] { 0, 16, 2835, 2835, 0, 0 })
-                    w.Write(i);
-                w.Write(new byte[] { 0, 0, 255, 0, 255, 0, 0, 0, 255, 0, 0, 255, 255, 255, 0, 0 });
-            }
-            return file;
-        }
+        private static readonly string Bmp = ImageTests.WriteBmp();
 
         private static string[] ColorPass(string effect)
         {
-            return new[] { "effect \"" + effect + "\";", "colorpass;", "texture 0 \"colormap\" \"" + WriteBmp() + "\";" };
+            return new[] { "effect \"" + effect + "\";", "colorpass;", "texture 0 \"colormap\" \"" + Bmp + "\";" };
         }
 
         [Fact]
@@ -150,7 +134,7 @@ namespace ZenriRel.Tests
                 Assert.Null(shadow.glImagesHandlesContent);
 
                 Material color = EngineCore.Instance.matMgrContent.getValue("zr_mats0");
-                int texture = EngineCore.Instance.imgMgrContent.getValue(WriteBmp()).glImageHandleContent;
+                int texture = EngineCore.Instance.imgMgrContent.getValue(Bmp).glImageHandleContent;
                 Assert.Equal(new[] { texture }, color.glImagesHandlesContent);
                 int width;
                 Gl.glBindTexture(Gl.GL_TEXTURE_2D, texture);
