@@ -24,7 +24,7 @@ namespace ZenriRel.Tests
         /// named name0, name1, ... with the given scripts, and one lod holding a cube from -0.5 to
         /// 0.5 drawn with material 0.
         /// </summary>
-        private static string WriteModel(string name, string version, params string[][] scripts)
+        internal static string WriteModel(string name, string version, params string[][] scripts)
         {
             string file = Path.Combine(Path.GetTempPath(), name + ".model");
             using (var w = new BinaryWriter(File.Create(file), Encoding.ASCII))

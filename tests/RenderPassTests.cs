@@ -122,15 +122,7 @@ namespace ZenriRel.Tests
         [Fact]
         public void SpaceSphereDrawsWithDepthWritesRestoredAtItsPosition()
         {
-            string file = Path.Combine(Path.GetTempPath(), "tengine" + Guid.NewGuid().ToString("N") + ".model");
-            using (var writer = new BinaryWriter(File.Create(file)))
-            {
-                writer.Write("SUX____1".ToCharArray());
-                writer.Write(6);
-                writer.Write("sphere".ToCharArray());
-                writer.Write(0);
-                writer.Write(0);
-            }
+            string file = ModelTests.WriteModel("tengine_sphere", "SUX____1", new[] { "effect \"zr_none\";", "shadowvolume;" });
             bool depthMask = false;
             try
             {
