@@ -37,6 +37,16 @@ namespace ZenriRel.Tests
             for (int i = 0; i < 9; i++)
                 half[i / 3 * 4 + i % 3] = r[i] / 9f;
             Near(new Quaternion(half) * new Vector3(1, 0, 0), -7 / 9f, 4 / 9f, 4 / 9f);
+
+            // Back from the 3x3 matrix: 75 degrees about (-2,1,4)/sqrt(21) (positive trace) and
+            // 170 degrees about y (y-heavy diagonal) give v = sin(a/2) axis, s = cos(a/2).
+            float sin = (float)System.Math.Sin(37.5 * System.Math.PI / 180), root = (float)System.Math.Sqrt(21);
+            var back = new Quaternion(new Quaternion(new Vector3(-2, 1, 4), 75).createMatrix3());
+            Near(back.v, -2 * sin / root, sin / root, 4 * sin / root);
+            Assert.Equal(System.Math.Cos(37.5 * System.Math.PI / 180), back.s, 4);
+            back = new Quaternion(new Quaternion(new Vector3(0, 1, 0), 170).createMatrix3());
+            Near(back.v, 0, (float)System.Math.Sin(85 * System.Math.PI / 180), 0);
+            Assert.Equal(System.Math.Cos(85 * System.Math.PI / 180), back.s, 4);
         }
     }
 
@@ -71,6 +81,9 @@ namespace ZenriRel.Tests
             MathTests.Near(hermite.interPolateTime(1000000), 1, 1, 0);
             MathTests.Near(hermite.interPolateTime(2000000), 2, 0, 0);
             MathTests.Near(hermite.interPolateTime(250000), 0.25f, 0.15625f, 0);
+            // Keys moved by (0,5,0) move the curve by the same, the tangents stay.
+            var moved = new HermiteSplineInterpolation(points.ConvertAll(p => p + new Vector3(0, 5, 0)));
+            MathTests.Near(moved.interPolateTime(250000), 0.25f, 5.15625f, 0);
 
             var path = new LinearPath(points);
             MathTests.Near(path.interPolateTime(2000000), 2, 0, 0);

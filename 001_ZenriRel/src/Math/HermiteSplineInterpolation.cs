@@ -59,9 +59,8 @@ namespace ZenriRel.Math
                 normal.normalize();
                 mNormals.Add(normal);
 
-                // The middle tangent comes from the sum of the outer point positions, not from
-                // edge directions.
-                Vector3 normal2 = mPoints[i].toVector3() + mPoints[i + 2].toVector3();
+                // The middle tangent is the direction from the first to the third point.
+                Vector3 normal2 = mPoints[i + 2].toVector3() - mPoints[i].toVector3();
                 normal2.normalize();
                 mNormals.Add(normal2);
                 mNormals.Add(normal);

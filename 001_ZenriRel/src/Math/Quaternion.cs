@@ -159,9 +159,9 @@ namespace ZenriRel.Math
 										{
 											s = 0.5f / Utilities.fsqrtf(t + 1.0f);
 
-											v.x = s*(m[7] - m[5]);
-											v.y = s*(m[2] - m[6]);
-											v.z = s*(m[3] - m[1]);
+											v.x = s*(m[5] - m[7]);
+											v.y = s*(m[6] - m[2]);
+											v.z = s*(m[1] - m[3]);
 
 											this.s = 0.25f / s;
 										}
@@ -186,7 +186,7 @@ namespace ZenriRel.Math
 												v.x = (m[1] + m[3]) / s;
 												v.y = 0.25f * s;
 												v.z = (m[5] + m[7]) / s;
-												this.s = (m[2] - m[6]) / s;
+												this.s = (m[6] - m[2]) / s;
 											}
 											else
 											{
