@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Thread = System.Threading.Thread;
 using Tao.OpenGl;
 using Xunit;
@@ -61,8 +62,8 @@ namespace ZenriRel.Tests
             Assert.Equal(new byte[] { 0, 255, 0, 255 }, pixel(pixels, 64, 15, 15));
             Assert.Equal(new byte[] { 0, 0, 0, 0 }, pixel(pixels, 64, 16, 16));
             Assert.Equal(new byte[] { 0, 0, 0, 0 }, pixel(pixels, 64, 16, 0));
-            // saveLuminance does not clear its target
-            Assert.Equal(new byte[] { 0, 255, 0, 255 }, pixel(saved, 64, 0, 0));
+            // saveLuminance writes the top-right pixel alone and clears nothing
+            Assert.Equal(new[] { 64 * 64 - 1 }, Changed(pixels, saved));
         }
 
         [Fact]
@@ -71,7 +72,8 @@ namespace ZenriRel.Tests
             float adapted = rsm.mAdaptedLumContent;
             float[] measured = new float[2];
             float first = 0, second = 0, immediate = 0;
-            long step = 0;
+            float[] before = new float[256 * 256 * 4], saved = new float[256 * 256 * 4];
+            long firstStep = 0, step = 0;
             try
             {
                 gl.Run(() =>
@@ -90,6 +92,9 @@ namespace ZenriRel.Tests
 
                     Timer timer = EngineCore.Instance.mTimerContent;
                     timer.step();
+                    Thread.Sleep(20);
+                    timer.step();
+                    firstStep = timer.getElapsedTime();
                     hdr.computeAdaptedLuminance();
                     first = rsm.mAdaptedLumContent;
                     Thread.Sleep(20);
@@ -101,6 +106,12 @@ namespace ZenriRel.Tests
                     Gl.glColor3f(0.75f, 0.5f, 0.25f);
                     hdr.pingPong1PxNoResize(2, 3, "finalluminance");
                     immediate = rsm.mAdaptedLumContent;
+
+                    Gl.glReadBuffer(Gl.GL_COLOR_ATTACHMENT1_EXT);
+                    Gl.glReadPixels(0, 0, 256, 256, Gl.GL_RGBA, Gl.GL_FLOAT, before);
+                    Gl.glColor3f(1, 0, 1);
+                    hdr.saveLuminance(1, 0);
+                    Gl.glReadPixels(0, 0, 256, 256, Gl.GL_RGBA, Gl.GL_FLOAT, saved);
                     hdr.deinitAfterRendering();
                     hdr.destroy();
                     Gl.glColor3f(1, 1, 1);
@@ -113,10 +124,13 @@ namespace ZenriRel.Tests
             // the last pass draws exactly pixel (0,0)
             Assert.Equal(new[] { 0.25f, 0f }, measured);
             Assert.InRange(step, 1, 200000);
+            // adaptation starts from 0.5
+            Assert.Equal(0.5f - 0.25f * (float)(1.0 - System.Math.Pow(0.97f, 60 * firstStep / 1000000f)), first, 5);
             float expected = first + (0.25f - first) * (float)(1.0 - System.Math.Pow(0.97f, 60 * step / 1000000f));
             Assert.Equal(expected, second, 5);
             Assert.True(System.Math.Abs(0.25f - second) < System.Math.Abs(0.25f - first));
             Assert.Equal(0.75f, immediate);
+            Assert.Equal(new[] { 256 * 256 - 1 }, Changed(before, saved));
         }
 
         [Fact]
@@ -160,6 +174,12 @@ namespace ZenriRel.Tests
             Assert.Equal(new[] { 0, 1, 2, 4, 3 }, sum.indicesContent);
             Assert.Equal(new[] { 7, 8 }, v2.indexContent);
             Assert.Equal(new[] { 4, 3 }, v2.indicesContent);
+        }
+
+        // the indices of the pixels whose RGBA differ
+        private static int[] Changed<T>(T[] before, T[] after)
+        {
+            return Enumerable.Range(0, before.Length / 4).Where(i => Enumerable.Range(i * 4, 4).Any(c => !before[c].Equals(after[c]))).ToArray();
         }
 
         private static byte[] pixel(byte[] image, int width, int x, int y)

@@ -85,7 +85,7 @@ namespace ZenriRel.Graphics
             // The status check runs after all attachments exist, since an incomplete status before
             // then is expected.
             checkFBOStatus();
-            lastframeluminance = 0.5f;
+            newadaptation = 0.5f;
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace ZenriRel.Graphics
             depthBuffers.Add(tmp);
             frameBufferObjects.Add(mFboHandle);
             checkFBOStatus();
-            lastframeluminance = 0.5f;
+            newadaptation = 0.5f;
         }
 
         /// <summary>
@@ -917,8 +917,8 @@ namespace ZenriRel.Graphics
             samplers = new int[1] { textures[sourcetex] };
             eff.enableFragmentProgram(samplers);
 
-            float width = (float)(-1.0 + (2.0 / (float)mWidth));
-            float height = (float)(-1.0 + (2.0 / (float)mHeight));
+            float width = (float)(-2.0 / (float)mWidth);
+            float height = (float)(-2.0 / (float)mHeight);
 
             Gl.glBegin(Gl.GL_QUADS);
             Gl.glTexCoord2i(mWidth - 1, mHeight - 1);
@@ -928,7 +928,7 @@ namespace ZenriRel.Graphics
             Gl.glTexCoord2i(mWidth, mHeight);
             Gl.glVertex2f(1, 1);
             Gl.glTexCoord2i(mWidth - 1, mHeight);
-            Gl.glVertex2f(1 + width, height);
+            Gl.glVertex2f(1 + width, 1);
             Gl.glEnd();
 
             eff.disableVertexProgram();

@@ -88,7 +88,7 @@ public class HDRFrameBufferObject
 		frameBufferObjects.Add(mFboHandle);
 		checkFBOStatus();
 		// This is the starting value for the adaptation step.
-		lastframeluminance = 0.5f;
+		newadaptation = 0.5f;
 	}
 	public int mColorBufferContent
 	{
@@ -744,10 +744,10 @@ public class HDRFrameBufferObject
 		{	
 			effect.enableVertexProgram();
 			effect.enableFragmentProgram(new int[]{textures[sourcetex]});
-			// As in pingPong1Px, endx and endy are one pixel wide. The vertices lie at the
-			// top-right corner and sample the last texel row and column of the source.
-			float endx = (float)((-1) + 2.0/mWidth);
-			float endy = (float)(-1 + 2.0/mHeight);
+			// endx and endy are minus one pixel, so the quad covers the top-right pixel and
+			// samples the last texel row and column of the source.
+			float endx = (float)(-2.0/mWidth);
+			float endy = (float)(-2.0/mHeight);
 			Gl.glBegin(Gl.GL_QUADS);
 				Gl.glTexCoord2i(mWidth-1,mHeight-1);
 				Gl.glVertex2f(1f+endx,1f+endy);
@@ -756,7 +756,7 @@ public class HDRFrameBufferObject
 				Gl.glTexCoord2i(mWidth, mHeight);
 				Gl.glVertex2f(1f,1);
 				Gl.glTexCoord2i(mWidth-1, mHeight);
-				Gl.glVertex2f(1f+endx,endy);
+				Gl.glVertex2f(1f+endx,1f);
 			Gl.glEnd();
 
 			effect.disableVertexProgram();
