@@ -51,12 +51,18 @@ namespace ZenriRel.Tests
             Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT);
         }
 
-        // counts the pixels of rows [0, rows) that are blue (curves) or just not white
-        private static int Pixels(int rows, bool blue)
+        private static byte[] Read(int rows)
         {
             byte[] p = new byte[GlFixture.Size * rows * 4];
             Gl.glReadBuffer(Gl.GL_BACK);
             Gl.glReadPixels(0, 0, GlFixture.Size, rows, Gl.GL_RGBA, Gl.GL_UNSIGNED_BYTE, p);
+            return p;
+        }
+
+        // counts the pixels of rows [0, rows) that are blue (curves) or just not white
+        private static int Pixels(int rows, bool blue)
+        {
+            byte[] p = Read(rows);
             int count = 0;
             for (int i = 0; i < p.Length; i += 4)
             {
@@ -109,15 +115,18 @@ namespace ZenriRel.Tests
                 TreeLayout layout = Bundled(TreeTests.Load(TreeTests.Sample));
                 View();
                 layout.draw(true);
+                byte[] alone = Read(GlFixture.Size);
                 int blue = Pixels(GlFixture.Size, true);
                 Assert.True(blue > 0 && Pixels(GlFixture.Size, false) > blue);
 
                 View();
                 layout.draw(false);
                 blue = Pixels(GlFixture.Size, true);
-                // the pass without alpha leaves GL_MIN on for later drawing
-                Gl.glBlendEquationEXT(Gl.GL_FUNC_ADD);
                 Assert.True(blue > 0 && Pixels(GlFixture.Size, false) > blue);
+                // the alpha pass blends by alpha again after the pass without it
+                View();
+                layout.draw(true);
+                Assert.Equal(alone, Read(GlFixture.Size));
             });
         }
 

@@ -50,6 +50,7 @@ namespace InfoVis.Tree
             if (alphaPass)
             {
                 Gl.glBlendFunc(Gl.GL_SRC_ALPHA, Gl.GL_ONE_MINUS_SRC_ALPHA);
+                Gl.glBlendEquationEXT(Gl.GL_FUNC_ADD);
             }
             else
             {
