@@ -80,8 +80,8 @@ public static class Example
         Gl.glGetDoublev(Gl.GL_MODELVIEW_MATRIX, model);
         Gl.glGetDoublev(Gl.GL_PROJECTION_MATRIX, proj);
         Gl.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
-        Vector3 near = unProject(x, viewport[3] - y, 0, model, proj, viewport);
-        Vector3 far = unProject(x, viewport[3] - y, 1, model, proj, viewport);
+        Vector3 near = unProject(x, viewport[3] - 1 - y, 0, model, proj, viewport);
+        Vector3 far = unProject(x, viewport[3] - 1 - y, 1, model, proj, viewport);
         Console.WriteLine(layout.rayPick(near, far));
         layout.setSelectedNode(layout.select(near, far));
         Glut.glutPostRedisplay();

@@ -10,7 +10,6 @@ namespace ZenriRel.Tests
         [Fact]
         public void StepMeasuresMicrosecondsAndCapsLongFrames()
         {
-            Console.WriteLine("CWD " + Environment.CurrentDirectory);
             var timer = new Timer(1000000);
             timer.init();
             Thread.Sleep(50);
