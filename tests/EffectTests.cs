@@ -39,14 +39,23 @@ namespace ZenriRel.Tests
             string name = Path.Combine(Path.GetTempPath(), "effect" + Guid.NewGuid().ToString("N"));
             const string light = "struct Light { float3 mPosition; float3 mColor; float mEnergy; float mMaxDistance; " +
                 "float3 mDirection; float mLinearAttenuation; float mQuadraticAttenuation; }; ";
-            File.WriteAllText(name + "_vp.cg", light + "void main(uniform float4x4 modelmatrix, uniform float3x3 normalmatrix, " +
+            File.WriteAllText(name + "_vp.cg", light + "void main(uniform float4x4 modelmatrix, uniform float4x4 viewmatrix, uniform float3x3 normalmatrix, " +
                 "uniform float3 lightposition, uniform float cameraheight, uniform int numlights, uniform Light lightinfo0, uniform Light lightinfo1) {}");
             File.WriteAllText(name + "_fp.cg", light + "void main(uniform sampler2D colormap, uniform sampler2D normalmap, uniform sampler2D velocitymap, " +
                 "uniform float middlegray, uniform int numlights, uniform Light lightinfo0, uniform Light lightinfo1) {}");
             var core = EngineCore.Instance;
             var lights = core.mCurrentVisibleLightsContent;
+            var rsm = core.mRenderStateManagerContent;
             try
             {
+                // a camera at (0, 0, 5) facing the origin moves the world by -5 along z; the model
+                // halves x and moves to (1, 2, 3), so its normal matrix doubles x
+                var camera = new Camera();
+                camera.lookAt(new Vector3(0, 0, 5), new Vector3(), new Vector3(0, 1, 0));
+                rsm.mViewMatrixContent.loadFromMatrix4(camera.mViewMatrixContent);
+                float[] model = { 0.5f, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 1, 2, 3, 1 };
+                Array.Copy(model, rsm.mModelMatrixContent.array, 16);
+                rsm.mNormalMatrixContent[0] = 2;
                 gl.Run(() =>
                 {
                     Effect.checkCgProfiles(core.logger);
@@ -60,8 +69,9 @@ namespace ZenriRel.Tests
                     effect.disableVertexProgram();
 
                     IntPtr vp = Program(effect, "cgVertexProgram"), fp = Program(effect, "cgFragmentProgram");
-                    Assert.Equal(core.getMatrix4x4("modelmatrix").array, Values(vp, "modelmatrix"));
-                    Assert.Equal(core.getMatrix3x3("normalmatrix").array, Values(vp, "normalmatrix"));
+                    Assert.Equal(model, Values(vp, "modelmatrix"));
+                    Assert.Equal(new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, -5, 1 }, Values(vp, "viewmatrix"));
+                    Assert.Equal(new float[] { 2, 0, 0, 0, 1, 0, 0, 0, 1 }, Values(vp, "normalmatrix"));
                     Assert.Equal(new[] { 1f, 2f, 3f }, Values(vp, "lightposition"));
                     Assert.Equal(new[] { core.getVector("cameraheight") }, Values(vp, "cameraheight"));
                     Assert.Equal(new[] { 2f }, Values(vp, "numlights"));
@@ -83,6 +93,8 @@ namespace ZenriRel.Tests
             finally
             {
                 core.mCurrentVisibleLightsContent = lights;
+                rsm.loadIdentities();
+                rsm.mNormalMatrixContent.loadIdentity();
                 File.Delete(name + "_vp.cg");
                 File.Delete(name + "_fp.cg");
             }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Tao.OpenGl;
 using Xunit;
 using ZenriRel.Base;
@@ -16,7 +17,10 @@ namespace ZenriRel.Tests
             this.gl = gl;
         }
 
-        /// <summary>Writes a 2x2 24-bit BMP (rows padded to 8 bytes) and returns its path.</summary>
+        /// <summary>
+        /// Writes a 2x2 24-bit BMP (rows padded to 8 bytes, stored bottom row first, BGR) and
+        /// returns its path: bottom row red, green; top row blue, white.
+        /// </summary>
         internal static string WriteBmp()
         {
             string path = Path.Combine(Path.GetTempPath(), "image" + Guid.NewGuid().ToString("N") + ".bmp");
@@ -50,6 +54,14 @@ namespace ZenriRel.Tests
                     Gl.glGetFloatv(Gl.GL_MAX_TEXTURE_MAX_ANISOTROPY_EXT, out max);
                     Gl.glGetTexParameterfv(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MAX_ANISOTROPY_EXT, out set);
                     Assert.Equal(max, set);
+                    // DevIlImage flips the rows, so texture row 0 is the BMP's top row: blue first
+                    int width, height;
+                    var texel = new byte[2 * 2 * 4];
+                    Gl.glGetTexLevelParameteriv(Gl.GL_TEXTURE_2D, 0, Gl.GL_TEXTURE_WIDTH, out width);
+                    Gl.glGetTexLevelParameteriv(Gl.GL_TEXTURE_2D, 0, Gl.GL_TEXTURE_HEIGHT, out height);
+                    Gl.glGetTexImage(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA, Gl.GL_UNSIGNED_BYTE, texel);
+                    Assert.Equal(new[] { 2, 2 }, new[] { width, height });
+                    Assert.Equal(new byte[] { 0, 0, 255, 255 }, texel.Take(4));
                     ZenriRel.FileFormats.Image.unbindImageGl();
                 });
             }

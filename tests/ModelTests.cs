@@ -22,7 +22,8 @@ namespace ZenriRel.Tests
         /// <summary>
         /// Writes a .model file (layout at the top of SUXLod.cs) into the temp folder: materials
         /// named name0, name1, ... with the given scripts, and one lod holding a cube from -0.5 to
-        /// 0.5 drawn with material 0.
+        /// 0.5 drawn with material 0, every normal (0, 0, 1) and every texture coordinate
+        /// (0.25, 0.75).
         /// </summary>
         internal static string WriteModel(string name, string version, params string[][] scripts)
         {
@@ -54,7 +55,7 @@ namespace ZenriRel.Tests
                     w.Write((v >> 2 & 1) - 0.5f);
                 }
                 for (int v = 0; v < 8 * 5; v++)
-                    w.Write(0f);
+                    w.Write(v < 8 * 3 ? (v % 3 == 2 ? 1f : 0f) : (v % 2 == 0 ? 0.25f : 0.75f));
                 int[] cube = { 0, 1, 3, 0, 3, 2, 4, 5, 7, 4, 7, 6, 0, 1, 5, 0, 5, 4,
                                2, 3, 7, 2, 7, 6, 0, 2, 6, 0, 6, 4, 1, 3, 7, 1, 7, 5 };
                 w.Write(cube.Length);
@@ -90,14 +91,21 @@ namespace ZenriRel.Tests
                     Gl.glDisable(cap);
                 Gl.glColor3f(1, 1, 1);
                 Gl.glClearColor(0, 0, 0, 0);
+                // (0.25, 0.75) is the middle of texel (0, 1): the BMP's bottom left, red, as the
+                // loader flips the rows; the anisotropy the material sets would blur it on llvmpipe
+                Gl.glBindTexture(Gl.GL_TEXTURE_2D, EngineCore.Instance.imgMgrContent.getValue(Bmp).glImageHandleContent);
+                Gl.glTexParameterf(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MAX_ANISOTROPY_EXT, 1);
+                Gl.glEnable(Gl.GL_TEXTURE_2D);
                 Effect effect = EngineCore.Instance.effMgrContent.getValue("zr_none");
                 foreach (Action draw in new Action[] { () => model.draw(0), () => model.draw(0, effect), () => model.drawGeometryOnly(0) })
                 {
                     Gl.glClear(Gl.GL_COLOR_BUFFER_BIT);
                     draw();
-                    Assert.Equal(255, GlFixture.ReadPixel(32, 32)[0]);
+                    Assert.Equal(new byte[] { 255, 0, 0, 255 }, GlFixture.ReadPixel(32, 32));
                     Assert.Equal(0, GlFixture.ReadPixel(4, 4)[0]);
                 }
+                Gl.glDisable(Gl.GL_TEXTURE_2D);
+                Image.unbindImageGl();
             });
         }
 

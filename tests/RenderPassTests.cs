@@ -138,14 +138,30 @@ namespace ZenriRel.Tests
         {
             string file = ModelTests.WriteModel("tengine_sphere", "SUX____1", new[] { "effect \"zr_none\";", "shadowvolume;" });
             bool depthMask = false;
+            float[] depth = new float[1];
+            byte[] color = null;
             try
             {
                 var sphere = new SpaceSphere(file);
                 gl.Run(() =>
                 {
+                    // GL draws the cube (-0.5 to 0.5) untransformed over the middle, in front of
+                    // the cleared depth 1, with the depth test on and writes allowed
+                    prepare();
+                    Gl.glViewport(0, 0, GlFixture.Size, GlFixture.Size);
+                    foreach (int cap in new[] { Gl.GL_LIGHTING, Gl.GL_TEXTURE_2D, Gl.GL_CULL_FACE, Gl.GL_BLEND })
+                        Gl.glDisable(cap);
+                    Gl.glColor3f(1, 1, 1);
+                    rsm.enableDepthTest(Gl.GL_LESS);
+                    rsm.enableZWrite();
+                    rsm.setClearDepthValue(1);
+                    rsm.clearColorAndDepthBuffer();
                     sphere.draw(new Vector3(5, 5, 5));
                     sphere.draw(new Vector3(1, 2, 3));
                     Gl.glGetBooleanv(Gl.GL_DEPTH_WRITEMASK, out depthMask);
+                    Gl.glReadPixels(32, 32, 1, 1, Gl.GL_DEPTH_COMPONENT, Gl.GL_FLOAT, depth);
+                    color = GlFixture.ReadPixel(32, 32);
+                    rsm.disableDepthTest();
                 });
                 Matrix4x4 expected = new Matrix4x4();
                 expected[12] = 1;
@@ -153,6 +169,9 @@ namespace ZenriRel.Tests
                 expected[14] = 3;
                 Assert.Equal(expected.array, rsm.mModelMatrixContent.array);
                 Assert.True(depthMask);
+                // drawn, but the depth buffer kept its cleared value
+                Assert.Equal(new byte[] { 255, 255, 255, 255 }, color);
+                Assert.Equal(1f, depth[0]);
             }
             finally
             {

@@ -44,9 +44,22 @@ namespace ZenriRel.Tests
             return id == 0 ? tree.mRootNodeContent : tree.mRootNodeContent.getSubNodeFromId(id);
         }
 
-        private static bool IsList(TreeLayout layout, string field)
+        // calls the layout's list on black, seen from left to left + 64 * pixel on both axes, and
+        // returns pixel (x, y)
+        private static byte[] CallList(TreeLayout layout, string field, float left, float pixel, int x, int y)
         {
-            return Gl.glIsList((int)typeof(TreeLayout).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(layout));
+            Gl.glViewport(0, 0, GlFixture.Size, GlFixture.Size);
+            Gl.glMatrixMode(Gl.GL_PROJECTION);
+            Gl.glLoadIdentity();
+            Gl.glOrtho(left, left + GlFixture.Size * pixel, left, left + GlFixture.Size * pixel, -1, 1);
+            Gl.glMatrixMode(Gl.GL_MODELVIEW);
+            Gl.glLoadIdentity();
+            foreach (int cap in new[] { Gl.GL_LIGHTING, Gl.GL_TEXTURE_2D, Gl.GL_DEPTH_TEST, Gl.GL_BLEND })
+                Gl.glDisable(cap);
+            Gl.glClearColor(0, 0, 0, 0);
+            Gl.glClear(Gl.GL_COLOR_BUFFER_BIT);
+            Gl.glCallList((int)typeof(TreeLayout).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(layout));
+            return GlFixture.ReadPixel(x, y);
         }
 
         [Fact]
@@ -83,7 +96,10 @@ namespace ZenriRel.Tests
             gl.Run(() =>
             {
                 layout.generateTreeList();
-                Assert.True(IsList(layout, "mTreeList") && IsList(layout, "mTreeNodeList"));
+                // node 1's line from the root runs up x = 0, through pixel (32, 44), whose centre
+                // is (0, 1.2) at 0.1 a pixel from -3.25; the root's sphere (0.1) covers (32, 32)
+                Assert.NotEqual(0, CallList(layout, "mTreeList", -3.25f, 0.1f, 32, 44)[0]);
+                Assert.NotEqual(0, CallList(layout, "mTreeNodeList", -3.25f, 0.1f, 32, 32)[0]);
             });
         }
 
@@ -99,7 +115,10 @@ namespace ZenriRel.Tests
             gl.Run(() =>
             {
                 layout.generateTreeList();
-                Assert.True(IsList(layout, "mTreeList") && IsList(layout, "mTreeNodeList"));
+                // 800 wide with 4 levels puts the root box's left side at -(800 / 20 * 3 - 5) =
+                // -115, in pixel column 3 at 4 a pixel from -128; the root's sphere (0.3) as above
+                Assert.NotEqual(0, CallList(layout, "mTreeList", -128, 4, 3, 32)[0]);
+                Assert.NotEqual(0, CallList(layout, "mTreeNodeList", -3.25f, 0.1f, 32, 32)[0]);
             });
         }
 
