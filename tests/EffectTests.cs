@@ -61,7 +61,9 @@ namespace ZenriRel.Tests
                     Effect.checkCgProfiles(core.logger);
                     core.mCurrentVisibleLightsContent = new List<Light> {
                         new OmindirectionalLight(new Vector3(1, 2, 3), new Vector3(1, 1, 1), 4, 50),
-                        new DirectionalLight(new Vector3(5, 6, 7), new Vector3(0, 1, 0), 100, new Vector3(0, 0, -1), 2, 0.1f, 0.01f) };
+                        new DirectionalLight(new Vector3(5, 6, 7), new Vector3(0, 1, 0), 100, new Vector3(0, 0, -1), 2, 0.1f, 0.01f),
+                        // a third light: the programs declare only lightinfo0 and lightinfo1
+                        new OmindirectionalLight(new Vector3(8, 9, 10), new Vector3(1, 1, 1), 1, 5) };
                     var effect = core.effMgrContent.getValue(name);
                     Assert.True(effect.enableVertexProgram());
                     Assert.True(effect.enableFragmentProgram(new[] { 11, 12 }));
@@ -74,7 +76,7 @@ namespace ZenriRel.Tests
                     Assert.Equal(new float[] { 2, 0, 0, 0, 1, 0, 0, 0, 1 }, Values(vp, "normalmatrix"));
                     Assert.Equal(new[] { 1f, 2f, 3f }, Values(vp, "lightposition"));
                     Assert.Equal(new[] { core.getVector("cameraheight") }, Values(vp, "cameraheight"));
-                    Assert.Equal(new[] { 2f }, Values(vp, "numlights"));
+                    Assert.Equal(new[] { 3f }, Values(vp, "numlights"));
                     Assert.Equal(new[] { 4f }, Values(vp, "lightinfo0", "mEnergy"));
                     Assert.Equal(new[] { 5f, 6f, 7f }, Values(vp, "lightinfo1", "mPosition"));
 
@@ -82,7 +84,7 @@ namespace ZenriRel.Tests
                     Assert.Equal(12, CgGl.cgGLGetTextureParameter(Cg.cgGetNamedParameter(fp, "normalmap")));
                     Assert.Equal(0, CgGl.cgGLGetTextureParameter(Cg.cgGetNamedParameter(fp, "velocitymap")));
                     Assert.Equal(new[] { core.getVector("middlegray") }, Values(fp, "middlegray"));
-                    Assert.Equal(new[] { 2f }, Values(fp, "numlights"));
+                    Assert.Equal(new[] { 3f }, Values(fp, "numlights"));
                     Assert.Equal(new[] { 0f, 0f, -1f }, Values(fp, "lightinfo1", "mDirection"));
 
                     var empty = core.effMgrContent.getValue(name + "none");

@@ -46,8 +46,8 @@ namespace ZenriRel.Tests
                     var image = images.getValue(bmp);
                     Assert.True(Gl.glIsTexture(image.glImageHandleContent));
                     Assert.Same(image, images.getValue(bmp));
-                    // a key with no file ending has no loader
-                    Assert.Throws<SystemException>(() => images.getValue(Path.Combine(Path.GetTempPath(), "noending")));
+                    // a file DevIL can't load is refused, not made a texture
+                    Assert.Throws<SystemException>(() => images.getValue(Path.Combine(Path.GetTempPath(), "missing.bmp")));
 
                     image.enableAnisotropicFiltering();
                     float max, set;
@@ -77,7 +77,9 @@ namespace ZenriRel.Tests
             gl.Run(() =>
             {
                 EngineCore.Instance.loadAllExtensions();
-                var image = EngineCore.Instance.imgMgrContent.getValue("data/small.exr");
+                // the last dot picks the loader, and a missing file is refused
+                var image = EngineCore.Instance.imgMgrContent.getValue("./data/small.exr");
+                Assert.Throws<SystemException>(() => EngineCore.Instance.imgMgrContent.getValue("data/missing.exr"));
                 int width, height;
                 var texels = new float[4 * 2 * 4];
                 Gl.glBindTexture(Gl.GL_TEXTURE_2D, image.glImageHandleContent);

@@ -37,6 +37,11 @@ namespace ZenriRel.Tests
             for (int i = 0; i < 9; i++)
                 half[i / 3 * 4 + i % 3] = r[i] / 9f;
             Near(new Quaternion(half) * new Vector3(1, 0, 0), -7 / 9f, 4 / 9f, 4 / 9f);
+            // Half turns about (3,2,1) and (1,3,2) take the x- and y-heavy branches: x turns to
+            // 2(n.x)n - x, with |n|^2 = 14.
+            foreach (var n in new[] { new Vector3(3, 2, 1), new Vector3(1, 3, 2) })
+                Near(new Quaternion(new Quaternion(n, 180).createMatrix4()) * new Vector3(1, 0, 0),
+                    2 * n.x * n.x / 14 - 1, 2 * n.x * n.y / 14, 2 * n.x * n.z / 14);
 
             // Back from the 3x3 matrix: 75 degrees about (-2,1,4)/sqrt(21) (positive trace) and
             // 170 degrees about y (y-heavy diagonal) give v = sin(a/2) axis, s = cos(a/2).
@@ -84,11 +89,16 @@ namespace ZenriRel.Tests
             // Keys moved by (0,5,0) move the curve by the same, the tangents stay.
             var moved = new HermiteSplineInterpolation(points.ConvertAll(p => p + new Vector3(0, 5, 0)));
             MathTests.Near(moved.interPolateTime(250000), 0.25f, 5.15625f, 0);
+            // Four keys: the last one, out of the groups of three, gets a tangent too.
+            var four = new HermiteSplineInterpolation(new List<Vector3>(points) { new Vector3(3, 1, 0) });
+            MathTests.Near(four.interPolateTime(3000000), 3, 1, 0);
 
             var path = new LinearPath(points);
             MathTests.Near(path.interPolateTime(2000000), 2, 0, 0);
             MathTests.Near(gl.Run(() => path.interPolateTime(2500000)), 2, 0, 0);
             Assert.True(path.mEndOfCurveContent);
+            // A path made empty draws nothing.
+            gl.Run(() => new LinearPath().draw());
         }
     }
 }

@@ -77,7 +77,8 @@ namespace ZenriRel.Tests
         {
             gl.Run(() =>
             {
-                Model model = EngineCore.Instance.modMgrContent.getValue(WriteModel("zr_box", "SUX____1", ColorPass("zr_none")));
+                // a dot in the name: the last one picks the loader
+                Model model = EngineCore.Instance.modMgrContent.getValue(WriteModel("zr.box", "SUX____1", ColorPass("zr_none")));
                 Assert.Equal(new[] { -0.5f, -0.5f, -0.5f }, model.getBoundingBox(0).mMinContent.toFloatArray());
                 Assert.Equal(new[] { 0.5f, 0.5f, 0.5f }, model.getBoundingBox(0).mMaxContent.toFloatArray());
                 Assert.Equal(0.87f, model.getBoundingSphereRadius(0));
@@ -115,6 +116,7 @@ namespace ZenriRel.Tests
             gl.Run(() =>
             {
                 Assert.Throws<SystemException>(() => EngineCore.Instance.modMgrContent.getValue(WriteModel("zr_badversion", "SUX____2")));
+                Assert.Throws<SystemException>(() => EngineCore.Instance.modMgrContent.getValue("zr_box.obj"));
 
                 Model model = EngineCore.Instance.modMgrContent.getValue(WriteModel("zr_box", "SUX____1", ColorPass("zr_none")));
                 Assert.Throws<SystemException>(() => model.getBoundingBox(1));
@@ -131,7 +133,8 @@ namespace ZenriRel.Tests
             gl.Run(() =>
             {
                 EngineCore.Instance.modMgrContent.getValue(WriteModel("zr_mats", "SUX____1",
-                    ColorPass("zr_none"), new[] { "effect \"zr_shadow\";", "shadowvolume;" }));
+                    ColorPass("zr_none"), new[] { "effect \"zr_shadow\";", "shadowvolume;" },
+                    new[] { "effect \"zr_none\";", "colorpass;", "texture 0 \"normalmap\" \"" + Bmp + "\";" }));
                 int bound;
                 Gl.glGetIntegerv(Gl.GL_TEXTURE_BINDING_2D, out bound);
                 Assert.Equal(0, bound);
@@ -143,7 +146,9 @@ namespace ZenriRel.Tests
 
                 Material color = EngineCore.Instance.matMgrContent.getValue("zr_mats0");
                 int texture = EngineCore.Instance.imgMgrContent.getValue(Bmp).glImageHandleContent;
-                Assert.Equal(new[] { texture }, color.glImagesHandlesContent);
+                // slots: colormap, normalmap, surfacemap; a map with no line gets no texture
+                Assert.Equal(new[] { texture, 0, 0 }, color.glImagesHandlesContent);
+                Assert.Equal(new[] { 0, texture, 0 }, EngineCore.Instance.matMgrContent.getValue("zr_mats2").glImagesHandlesContent);
                 int width;
                 Gl.glBindTexture(Gl.GL_TEXTURE_2D, texture);
                 Gl.glGetTexLevelParameteriv(Gl.GL_TEXTURE_2D, 0, Gl.GL_TEXTURE_WIDTH, out width);

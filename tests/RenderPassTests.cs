@@ -41,7 +41,10 @@ namespace ZenriRel.Tests
             gl.Run(() =>
             {
                 prepare();
+                Gl.glGetError();
                 var fbo = new FrameBufferObject(64, 64);
+                // every texture was attached to the object's own framebuffer
+                Assert.Equal(Gl.GL_NO_ERROR, Gl.glGetError());
                 fbo.initForRendering(0);
                 Gl.glColor3f(0, 1, 0);
                 fbo.pingPong4Size(1, 0, "rendertoscreen");
@@ -53,9 +56,9 @@ namespace ZenriRel.Tests
                 Gl.glGetTexImage(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA, Gl.GL_UNSIGNED_BYTE, saved);
                 Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
                 fbo.deinitAfterRendering();
+                // the texture was detached from the object's framebuffer, not from framebuffer 0
+                Assert.Equal(Gl.GL_NO_ERROR, Gl.glGetError());
                 fbo.destroy();
-                // deinitAfterRendering detaches on framebuffer 0, which GL refuses: drop that error
-                Gl.glGetError();
                 Gl.glColor3f(1, 1, 1);
             });
             // the quarter-size pass fills the lower-left 16x16 pixels only
@@ -79,7 +82,9 @@ namespace ZenriRel.Tests
                 gl.Run(() =>
                 {
                     prepare();
+                    Gl.glGetError();
                     var hdr = new HDRFrameBufferObject(256, 256);
+                    Assert.Equal(Gl.GL_NO_ERROR, Gl.glGetError());
                     hdr.initForRendering(0);
                     Gl.glColor3f(0.25f, 0.5f, 0.75f);
                     hdr.pingPong4Size(1, 0, "downsample");
@@ -131,6 +136,8 @@ namespace ZenriRel.Tests
             Assert.True(System.Math.Abs(0.25f - second) < System.Math.Abs(0.25f - first));
             Assert.Equal(0.75f, immediate);
             Assert.Equal(new[] { 256 * 256 - 1 }, Changed(before, saved));
+            // the textures keep alpha: the downsample target's cleared top-right pixel reads 0
+            Assert.Equal(0f, before[256 * 256 * 4 - 1]);
         }
 
         [Fact]
@@ -191,8 +198,9 @@ namespace ZenriRel.Tests
             Assert.Equal(new[] { 1f, 2f, 3f }, sum.dataContent);
             Assert.True(sum.indexedContent);
             Assert.Equal(new[] { 0, 1, 2, 4, 3 }, sum.indicesContent);
-            Assert.Equal(new[] { 7, 8 }, v2.indexContent);
-            Assert.Equal(new[] { 4, 3 }, v2.indicesContent);
+            // v2 is left as it was, so a second sum gives the same
+            Assert.Equal(new[] { 0, 1 }, v2.indexContent);
+            Assert.Equal(new[] { 1, 0 }, v2.indicesContent);
         }
 
         // the indices of the pixels whose RGBA differ

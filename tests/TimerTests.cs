@@ -11,10 +11,14 @@ namespace ZenriRel.Tests
         public void StepMeasuresMicrosecondsAndCapsLongFrames()
         {
             var timer = new Timer(1000000);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
             timer.init();
             Thread.Sleep(50);
             timer.step();
-            Assert.InRange(timer.getElapsedTime(), 40000, 1000000);
+            watch.Stop();
+            // the clock's microseconds, whatever the counter's frequency (3.579545 MHz here)
+            double watched = watch.Elapsed.TotalMilliseconds * 1000;
+            Assert.InRange(timer.getElapsedTime(), 0.9 * watched, watched + 100);
             Assert.Equal(timer.getElapsedTime(), timer.getTotalTime());
 
             var capped = new Timer(10000);

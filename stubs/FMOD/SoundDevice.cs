@@ -161,12 +161,13 @@ namespace FMOD
     }
 
     /// <summary>
-    /// A sound made from a file: keeps its mode and 3D distances.
+    /// A sound made from a file: keeps its mode, 3D distances and whether it was released.
     /// </summary>
     public class Sound
     {
         private MODE mMode;
         private float mMinDistance = 1.0f, mMaxDistance = 10000.0f;
+        private bool mReleased;
 
         public Sound(MODE mode)
         {
@@ -190,6 +191,12 @@ namespace FMOD
         {
             mMinDistance = min;
             mMaxDistance = max;
+            return RESULT.OK;
+        }
+
+        public RESULT release()
+        {
+            mReleased = true;
             return RESULT.OK;
         }
     }

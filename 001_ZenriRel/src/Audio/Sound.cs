@@ -156,11 +156,13 @@ namespace ZenriRel.Audio
         }
 
         /// Stops the sound completly, used if the sound end is reached.
+        /// The FMOD sound is released with it, so a stopped sound is not played again.
         public void stopSound()
         {
             // Muting before stop makes playback go silent at once.
             channel.setMute(true);
             channel.stop();
+            sound.release();
         }
     }
 }

@@ -78,9 +78,13 @@ namespace ZenriRel.Audio
         {
             try
             {
+                // Keyed by file name. Loading the same file a second time returns false before
+                // another FMOD sound is made.
+                if (mSoundDic.ContainsKey(m_fileName))
+                {
+                    return false;
+                }
                 Sound sound = new Sound(m_fileName,system,m_3d);
-                // Keyed by file name. Loading the same file a second time makes Add throw, so the
-                // method returns false for the duplicate.
                 mSoundDic.Add(m_fileName, sound);
                 return true;
             }

@@ -111,9 +111,9 @@ namespace ZenriRel.Base
             
             try
             {
-                // The part after the first dot picks the loader, so "a.b.png" is read as "b"; a
-                // name with no dot throws and loading fails.
-                fileFormat = (key.Split('.'))[1];
+                // The part after the last dot picks the loader, so "./a.b.exr" is read as "exr"; a
+                // name with no dot goes to DevIL whole.
+                fileFormat = key.Substring(key.LastIndexOf('.') + 1);
                                                 
                 
                 // The match is case sensitive, so "EXR" goes to DevIL.

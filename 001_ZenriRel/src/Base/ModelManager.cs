@@ -27,18 +27,19 @@ namespace ZenriRel.Base
         {
             try
             {
-                // Takes the part after the first dot, so "a.b.model" yields "b". A key with no dot
-                // throws and returns false.
-                string fending = key.Split('.')[1];
+                // Takes the part after the last dot, so "./a.b.model" yields "model".
+                string fending = key.Substring(key.LastIndexOf('.') + 1);
                 switch (fending)
                 {
-                    // Other extensions fall through and return true without adding anything.
+                    // Other extensions load nothing and return false.
                     case "model":
                         SUXModelFormat curModel = new SUXModelFormat(key, mLogger);
                         // A key that is already loaded makes Add throw, so loading it again
                         // returns false.
                         dict.Add(key, curModel);
                         break;
+                    default:
+                        return false;
                 }
             }
             catch (Exception)

@@ -58,24 +58,29 @@ namespace ZenriRel.Base
         {
             Settings settings;
 
-            // Only the first Display element is used. If there is none, GetAttribute returns null
-            // and int.Parse throws.
-            mSettingsFile.ReadToFollowing("Display");
-            settings = new Settings();
+            try
+            {
+                // Only the first Display element is used. If there is none, GetAttribute returns null
+                // and int.Parse throws.
+                mSettingsFile.ReadToFollowing("Display");
+                settings = new Settings();
 
-            settings.width = int.Parse( mSettingsFile.GetAttribute("width") );
-            settings.height = int.Parse( mSettingsFile.GetAttribute("height") );
-            // bool.Parse accepts only "True" or "False", in any case, and throws on anything else
-            // such as "1".
-            settings.fullScreen = bool.Parse( mSettingsFile.GetAttribute("fullscreen") ) ;
-            settings.FSAA = int.Parse( mSettingsFile.GetAttribute("FSAA") );
+                settings.width = int.Parse( mSettingsFile.GetAttribute("width") );
+                settings.height = int.Parse( mSettingsFile.GetAttribute("height") );
+                // bool.Parse accepts only "True" or "False", in any case, and throws on anything else
+                // such as "1".
+                settings.fullScreen = bool.Parse( mSettingsFile.GetAttribute("fullscreen") ) ;
+                settings.FSAA = int.Parse( mSettingsFile.GetAttribute("FSAA") );
 
-            // roomModel stays null when the attribute is absent, while the other attributes throw.
-            settings.roomModel = mSettingsFile.GetAttribute("roomModel");
-            settings.roomsPerSide = int.Parse( mSettingsFile.GetAttribute("roomsPerSide") );
-
-            // close xml file
-            mSettingsFile.Close();
+                // roomModel stays null when the attribute is absent, while the other attributes throw.
+                settings.roomModel = mSettingsFile.GetAttribute("roomModel");
+                settings.roomsPerSide = int.Parse( mSettingsFile.GetAttribute("roomsPerSide") );
+            }
+            finally
+            {
+                // close xml file, also when a value fails to parse
+                mSettingsFile.Close();
+            }
             return settings;
         }
     }

@@ -63,9 +63,9 @@ namespace ZenriRel.Base
             QueryPerformanceFrequency(out frequ);
             QueryPerformanceCounter(out startTime);
 
-            // Counter ticks are turned into microseconds. This uses integer division, so a
-            // frequency below 1 MHz makes the divisor zero.
-            startTime /= (frequ / (1000000));
+            // Counter ticks are turned into microseconds, in floating point so that a frequency
+            // that is no whole number of MHz (such as 3.579545 MHz) does not stretch the times.
+            startTime = (long)(startTime * 1000000.0 / frequ);
             currentTime = startTime;
             lastTime = startTime;
         }
@@ -78,7 +78,7 @@ namespace ZenriRel.Base
         {
             lastTime = currentTime;
             QueryPerformanceCounter(out currentTime);
-            currentTime /= (frequ / (1000000));
+            currentTime = (long)(currentTime * 1000000.0 / frequ);
 
             // Frames longer than the cap are cut to maxFrameTime. Moving both lastTime and
             // startTime forward keeps the total time from counting the excess. For example, with a

@@ -33,7 +33,11 @@ namespace ZenriRel.FileFormats
             //Generate and load the Image
             Il.ilGenImages(1, out ilImageHandle);
             Il.ilBindImage(ilImageHandle);
-            Il.ilLoadImage(m_filename);
+            if (!Il.ilLoadImage(m_filename))
+            {
+                Il.ilDeleteImages(1, ref ilImageHandle);
+                throw new SystemException("Could not load image " + m_filename);
+            }
             // The image is flipped vertically before upload so its rows match OpenGL's bottom-up
             // texture order.
             Ilu.iluFlipImage();

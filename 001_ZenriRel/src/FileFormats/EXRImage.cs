@@ -23,8 +23,11 @@ namespace ZenriRel.FileFormats
             
 
             // The loader creates the GL texture itself and needs the device and rendering contexts
-            // to do so.
-            readExr((fileName + "\0").ToCharArray(), out glImageHandle, EngineCore.Instance.hDCContent, EngineCore.Instance.hRCContent, out width, out height);
+            // to do so. It returns 0 once the texture is made.
+            if (readExr((fileName + "\0").ToCharArray(), out glImageHandle, EngineCore.Instance.hDCContent, EngineCore.Instance.hRCContent, out width, out height) != 0)
+            {
+                throw new SystemException("Could not load image " + fileName);
+            }
 
             // Unit 0 is made active before binding so the new texture is attached to a known unit.
             Gl.glActiveTextureARB(Gl.GL_TEXTURE0_ARB);

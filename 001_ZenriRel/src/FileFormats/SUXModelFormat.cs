@@ -47,61 +47,68 @@ namespace ZenriRel.FileFormats
 
 			try
 			{
-                // Any SystemException from the header reader is replaced by one that names the
-                // file, and the original exception is dropped.
-                head = SUXHeader.headerFromBinaryReader(binreader, m_log);
-			}
-			catch(SystemException )
-			{
-				throw new SystemException("error reading model file: " + m_fileName);
-			}
+				try
+				{
+                    // Any SystemException from the header reader is replaced by one that names the
+                    // file, and the original exception is dropped.
+                    head = SUXHeader.headerFromBinaryReader(binreader, m_log);
+				}
+				catch(SystemException )
+				{
+					throw new SystemException("error reading model file: " + m_fileName);
+				}
 			           
-			m_log.printLine("File Header successfully loaded");
-			m_log.printLine("------------------------------------------");
+				m_log.printLine("File Header successfully loaded");
+				m_log.printLine("------------------------------------------");
 			
-            /***********************/
-            // Materialien einlesen
-            /***********************/
+                /***********************/
+                // Materialien einlesen
+                /***********************/
       
-            mMaterials = new Material[head.materialcountContent];
+                mMaterials = new Material[head.materialcountContent];
 			
-            m_log.printLine("------------------------------------------");
-			m_log.printLine("loading " + head.materialcountContent + " materials");
-			for(int i = 0; i < head.materialcountContent; i++)
-			{
-                // A material goes into the global material manager first and is then read back by
-                // name. Two materials with the same name therefore end up sharing whatever entry
-                // the manager holds.
-                SUXMaterialInstance materialInstance = SUXMaterialInstance.materialInstanceFromBinaryReader(binreader, m_log);
-                Singleton<EngineCore>.Instance.matMgrContent.insertValue(materialInstance);
-                mMaterials[i] = Singleton<EngineCore>.Instance.matMgrContent.getValue(materialInstance.nameContent);
+                m_log.printLine("------------------------------------------");
+				m_log.printLine("loading " + head.materialcountContent + " materials");
+				for(int i = 0; i < head.materialcountContent; i++)
+				{
+                    // A material goes into the global material manager first and is then read back by
+                    // name. Two materials with the same name therefore end up sharing whatever entry
+                    // the manager holds.
+                    SUXMaterialInstance materialInstance = SUXMaterialInstance.materialInstanceFromBinaryReader(binreader, m_log);
+                    Singleton<EngineCore>.Instance.matMgrContent.insertValue(materialInstance);
+                    mMaterials[i] = Singleton<EngineCore>.Instance.matMgrContent.getValue(materialInstance.nameContent);
 			
-				m_log.printLine("------------------------------------------");		
-			}
-			m_log.printLine( head.materialcountContent + " materials successfully loaded");
-			m_log.printLine("------------------------------------------");
+					m_log.printLine("------------------------------------------");		
+				}
+				m_log.printLine( head.materialcountContent + " materials successfully loaded");
+				m_log.printLine("------------------------------------------");
 
-            /**********/
-            //Lods lesen
-            /**********/
-			lodcount = binreader.ReadInt32();
+                /**********/
+                //Lods lesen
+                /**********/
+				lodcount = binreader.ReadInt32();
 
-			m_log.printLine("------------------------------------------");
-			m_log.printLine("loading " + lodcount + " lods");
+				m_log.printLine("------------------------------------------");
+				m_log.printLine("loading " + lodcount + " lods");
 
-			// A count of zero gives an empty LOD array; draw calls then do nothing and the
-			// bounding queries throw for any index.
-			lods = new SUXLod[lodcount];
-			for(int i = 0; i < lodcount; i++)
-			{
-				lods[i] = SUXLod.lodFromBinaryReader(binreader, m_log);
+				// A count of zero gives an empty LOD array; draw calls then do nothing and the
+				// bounding queries throw for any index.
+				lods = new SUXLod[lodcount];
+				for(int i = 0; i < lodcount; i++)
+				{
+					lods[i] = SUXLod.lodFromBinaryReader(binreader, m_log);
+					m_log.printLine("------------------------------------------");
+				}
+			
+				m_log.printLine(lodcount + " lods successfully loaded");
 				m_log.printLine("------------------------------------------");
 			}
-			
-			m_log.printLine(lodcount + " lods successfully loaded");
-			m_log.printLine("------------------------------------------");
-			binreader.Close();
-			modfile.Close();
+			finally
+			{
+				// Closed also when a read fails, so the file is not left open.
+				binreader.Close();
+				modfile.Close();
+			}
         }	
 		#endregion
 

@@ -216,10 +216,9 @@ namespace ZenriRel.Graphics
                 vpNumLights.mEngineParam = Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count < 8 ? 
                     Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count : 8;
                 vpNumLights.setParameter();
-                // This indexes by list position, not by light slot. If the shader declares fewer
-                // lightinfo parameters than the visible light count, the index goes past the end
-                // of the list.
-                for (int i = 0; i < vpNumLights.mEngineParam; i++)
+                // The declared lightinfo parameters are in slot order, so the loop stops at the
+                // first one whose slot has no visible light, or at the end of the list.
+                for (int i = 0; i < vpLightParameters.Count && vpLightParameters[i].index < vpNumLights.mEngineParam; i++)
                 {
                     vpLightParameters[i].setParameter();
                 }
@@ -289,14 +288,14 @@ namespace ZenriRel.Graphics
             {
                 effectParam.setParameter();
             }
-            // The same cap of 8 applies here as on the vertex side. The loop below has the same
-            // dependence on how many lightinfo entries were found.
+            // The same cap of 8 applies here as on the vertex side, and the loop below stops the
+            // same way.
             if (fpNumLights != null)
             {
                 fpNumLights.mEngineParam = Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count < 8 ?
                     Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count : 8;
                 fpNumLights.setParameter();
-                for (int i = 0; i < fpNumLights.mEngineParam; i++)
+                for (int i = 0; i < fpLightParameters.Count && fpLightParameters[i].index < fpNumLights.mEngineParam; i++)
                 {
                     fpLightParameters[i].setParameter();
                 }

@@ -151,11 +151,13 @@ namespace ZenriRel.Graphics
 
         /// <summary>
         /// Allocates an RGBA8 texture without data at the object's size and attaches it to color
-        /// attachment 0. On return, the framebuffer and the GL_TEXTURE_2D binding are both unbound.
+        /// attachment 0 of this framebuffer. On return, the framebuffer and the GL_TEXTURE_2D
+        /// binding are both unbound.
         /// </summary>
         public int attachTexture(int number)
         {
             int imagetexture;
+            Gl.glBindFramebufferEXT(Gl.GL_FRAMEBUFFER_EXT, mFboHandle);
             Gl.glGenTextures(1, out imagetexture);
             Gl.glBindTexture(Gl.GL_TEXTURE_2D, imagetexture);
             Gl.glTexImage2D(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA8, mWidth, mHeight, 0, Gl.GL_RGBA, Gl.GL_UNSIGNED_BYTE, IntPtr.Zero);
@@ -215,13 +217,13 @@ namespace ZenriRel.Graphics
 
         /// <summary>
         /// The pop happens first so that the viewport and color state return to the caller's values
-        /// before the framebuffer is released.
+        /// before the framebuffer is released; the texture is detached while it is still bound.
         /// </summary>
         public void deinitAfterRendering()
         {
             Gl.glPopAttrib();
-            unbindFBO();
             Gl.glFramebufferTexture2DEXT(Gl.GL_FRAMEBUFFER_EXT, Gl.GL_COLOR_ATTACHMENT0_EXT, Gl.GL_TEXTURE_2D, 0, 0);
+            unbindFBO();
             Gl.glDrawBuffer(Gl.GL_BACK);
             checkFBOStatus();
         }
@@ -941,13 +943,14 @@ namespace ZenriRel.Graphics
         }
 
         /// <summary>
-        /// Only the framebuffer and the renderbuffer are released here. Static registries still
-        /// hold this instance's entries.
+        /// The framebuffer, the renderbuffer and the color textures are released here. Static
+        /// registries still hold this instance's entries.
         /// </summary>
         public void destroy()
         {
             Gl.glDeleteFramebuffersEXT(1, ref mFboHandle);
             Gl.glDeleteRenderbuffersEXT(1, ref mDepthBuffer);
+            Gl.glDeleteTextures(textures.Length, textures);
         }
 
         /// <summary>

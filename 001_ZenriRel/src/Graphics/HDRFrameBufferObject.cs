@@ -45,8 +45,8 @@ public class HDRFrameBufferObject
 			textureHandles = new List<textureFrameBufferObject>();
 		}
 		
-		// The framebuffer stays bound from here, so the renderbuffer and the first texture attach
-		// to it and not to the default framebuffer.
+		// The framebuffer stays bound from here, so the renderbuffer attaches to it and not to the
+		// default framebuffer.
 		Gl.glGenFramebuffersEXT(1, out mFboHandle);
 		Gl.glBindFramebufferEXT(Gl.GL_FRAMEBUFFER_EXT, mFboHandle);
 		Gl.glGenRenderbuffersEXT(1, out mDepthBuffer);
@@ -117,11 +117,13 @@ public class HDRFrameBufferObject
 	public int attachTexture(int number)
 	{
 		int textureout;
+		Gl.glBindFramebufferEXT(Gl.GL_FRAMEBUFFER_EXT, mFboHandle);
 		Gl.glGenTextures(1, out textureout);
 		Gl.glBindTexture(Gl.GL_TEXTURE_RECTANGLE_ARB, textureout);
 		// A 16-bit float format keeps colour values above 1.0, which the luminance and bloom
-		// passes depend on. No data is uploaded; the storage is only reserved.
-		Gl.glTexImage2D(Gl.GL_TEXTURE_RECTANGLE_ARB, 0, Gl.GL_RGB16F_ARB, mWidth, mHeight, 0, Gl.GL_RGBA, Gl.GL_HALF_FLOAT_ARB, System.IntPtr.Zero);
+		// passes depend on, and alpha, where the final pass reads the luminance. No data is
+		// uploaded; the storage is only reserved.
+		Gl.glTexImage2D(Gl.GL_TEXTURE_RECTANGLE_ARB, 0, Gl.GL_RGBA16F_ARB, mWidth, mHeight, 0, Gl.GL_RGBA, Gl.GL_HALF_FLOAT_ARB, System.IntPtr.Zero);
 		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_S, (int)Gl.GL_CLAMP_TO_EDGE);
 		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_T, (int)Gl.GL_CLAMP_TO_EDGE);
 		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_LINEAR);
@@ -130,8 +132,8 @@ public class HDRFrameBufferObject
 		Gl.glFramebufferTexture2DEXT(Gl.GL_FRAMEBUFFER_EXT, (Gl.GL_COLOR_ATTACHMENT0_EXT+number), Gl.GL_TEXTURE_RECTANGLE_ARB, textureout, 0);
 		checkFBOStatus();
 		Gl.glBindTexture(Gl.GL_TEXTURE_RECTANGLE_ARB, 0);
-		// This unbinds the framebuffer every time, so each constructor iteration leaves
-		// framebuffer 0 bound.
+		// The framebuffer is bound again above for every texture and unbound here, so the
+		// constructor ends with framebuffer 0 bound.
 		unbindFBO();
 		textureFrameBufferObject t;
 		t.fboHandle = mFboHandle;
@@ -768,10 +770,11 @@ public class HDRFrameBufferObject
 	}
 	public void destroy()
 	{
-		// This deletes only the framebuffer and the renderbuffer. The static lists keep their
-		// entries.
+		// This deletes the framebuffer, the renderbuffer and the textures. The static lists keep
+		// their entries.
 		Gl.glDeleteFramebuffersEXT(1, ref mFboHandle);
 		Gl.glDeleteRenderbuffersEXT(1, ref mDepthBuffer);
+		Gl.glDeleteTextures(textures.Length, textures);
 	}
 	//adaptation = adaptation + (current - adaptation) * (1-0.97f^(FrameTime*60))
 	public void computeAdaptedLuminance()

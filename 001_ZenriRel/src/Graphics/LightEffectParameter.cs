@@ -9,7 +9,7 @@ namespace ZenriRel.Graphics
 	/// </summary>
 	class LightEffectParameter : EffectParameter
 	{
-		int index;
+		internal int index;
 		public LightEffectParameter(IntPtr m_param, string name, int m_index)
 		{
 			mParam = m_param;

@@ -24,7 +24,7 @@ namespace ZenriRel.Graphics
         /// </summary>
         public LinearPath()
         {
-            mInterpolation = null;
+            mInterpolation = new LinearInterpolation(new List<Vector4>());
             // With no points, interPolateTime returns null because endOfCurve is true.
             mLastPos = null;
 

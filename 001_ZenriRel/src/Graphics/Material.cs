@@ -44,16 +44,16 @@ namespace ZenriRel.Graphics
             name = m_name;
 
             // With no images the handle array stays null, so callers of glImagesHandlesContent
-            // must check for it.
+            // must check for it. An empty slot gets handle 0, which is no texture.
             if( mImages != null )
             {
                 int imgCount = mImages.Length;
                 glImageHandles =  new int[imgCount];
                 for( int i=0; i < imgCount; i++ )
                 {
-                    // Every image in the array must be non-null here. The colorpass loader in
-                    // materialFromSUXMaterialInstance can leave slots empty.
-                    glImageHandles[i] = mImages[i].glImageHandleContent;
+                    // The colorpass loader in materialFromSUXMaterialInstance leaves the slots of
+                    // missing maps empty.
+                    glImageHandles[i] = mImages[i] != null ? mImages[i].glImageHandleContent : 0;
                 }
             }
         }
@@ -101,10 +101,9 @@ namespace ZenriRel.Graphics
                     int matLines = m_Instance.scriptContent.linesContent - 2;
                     if (matLines > 0)
                     {
-                        // The array is sized by line count but slots are fixed: colormap 0,
-                        // normalmap 1, surfacemap 2. With fewer than three lines, a later slot is
-                        // out of range. Unknown types leave their slot null.
-                        images = new Image[matLines];
+                        // The slots are fixed: colormap 0, normalmap 1, surfacemap 2. A map with no
+                        // line leaves its slot null; lines of an unknown type are skipped.
+                        images = new Image[3];
                         ///< iterate through the material textures and get them to the engines image manager.
                         for (int j = 0; j < matLines; j++)
                         {

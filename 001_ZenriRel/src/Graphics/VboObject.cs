@@ -70,8 +70,8 @@ namespace ZenriRel.Graphics
 			indices = m_indices;
 		}
 		/// <summary>
-		/// Concatenates two buffers into a new one. The index arrays of v2 are shifted and written
-		/// back in place, so v2 changes as a side effect.
+		/// Concatenates two buffers into a new one. v2's index arrays are shifted in the result
+		/// only; both operands stay as they were.
 		/// </summary>
 		public static VboObject operator +(VboObject v1, VboObject v2)
 		{
@@ -101,7 +101,6 @@ namespace ZenriRel.Graphics
 				// Each index from v2 is offset by the last and the second entry of v1's index
 				// array, so v1 needs at least two indices.
 				index[len1 + j] = index2[j] + index1[len1 - 1] + index1[1];
-				index2[j] = index2[j] + index1[len1 - 1] + index1[1];
 			}
 			
 			for (i = 0; i < lend1; i++)
@@ -133,7 +132,6 @@ namespace ZenriRel.Graphics
 				// Indices from v2 are shifted by the length of v1's index array. For example, 6
 				// indices in v1 turn v2's index 2 into 8.
 				indices[j + leni1] = indices2[j] + len1;
-				indices2[j] = indices2[j] + len1;
 			}
 			
 			return new VboObject(index, data, indexed, indices);

@@ -49,18 +49,21 @@ namespace ZenriRel.Math
         /// </summary>
         private void computeNormals()
         {
-            // Each step reads points i, i+1 and i+2 and adds three tangents. The outer two
-            // tangents of the group are the sum of its two edge vectors, normalized.
+            // Each step reads points j, j+1 and j+2 and adds three tangents. The outer two
+            // tangents of the group are the sum of its two edge vectors, normalized. When the
+            // count is not a multiple of three, the last group is moved back so that it ends at
+            // the last point; tangents past the last point go unused.
             for (int i = 0; i < mPoints.Count; i += 3)
             {
-                Vector3 prev = mPoints[i + 1].toVector3() - mPoints[i].toVector3();
-                Vector3 next = mPoints[i + 2].toVector3() - mPoints[i + 1].toVector3();
+                int j = System.Math.Min(i, mPoints.Count - 3);
+                Vector3 prev = mPoints[j + 1].toVector3() - mPoints[j].toVector3();
+                Vector3 next = mPoints[j + 2].toVector3() - mPoints[j + 1].toVector3();
                 Vector3 normal = prev + next;
                 normal.normalize();
                 mNormals.Add(normal);
 
                 // The middle tangent is the direction from the first to the third point.
-                Vector3 normal2 = mPoints[i + 2].toVector3() - mPoints[i].toVector3();
+                Vector3 normal2 = mPoints[j + 2].toVector3() - mPoints[j].toVector3();
                 normal2.normalize();
                 mNormals.Add(normal2);
                 mNormals.Add(normal);
