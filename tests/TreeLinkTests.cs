@@ -105,6 +105,15 @@ namespace ZenriRel.Tests
             Vector3 s = longPair.start.mPositionContent, t = longPair.end.mPositionContent;
             for (int i = 0; i < 5; i++)
                 AssertNear(s + (i / 4f) * (t - s), longPair.mFlattenedControlPoints[i]);
+
+            // fifteen evenly spaced points (degree 14): the curve runs straight through them
+            var line = new adjacencyPair();
+            for (int i = 0; i < 15; i++)
+                line.mFlattenedControlPoints.Add(new Vector3(i, 0, 0));
+            adjacencyPair.mostControlPoints = 15;
+            gl.Run(() => line.buildDisplayList(false, false));
+            for (int k = 0; k <= 150; k += 15)
+                AssertNear(new Vector3(k * 14 / 150f, 0, 0), line.mCurvePoints[k]);
         }
 
         [Fact]

@@ -76,6 +76,25 @@ namespace ZenriRel.Tests
             tree.enumerateLevels();
             Assert.Equal(new[] { 1, 2, 4, 1 }, tree.mNodesPerLevelContent);
             Assert.Equal(3, Node(tree, 7).mLevelContent);
+
+            // nodes made as leaves take children, and searches and inserts pass through them
+            var root = new TreeNode(10, "r", false);
+            var inner = new TreeNode(12, "i", false);
+            root.addSubNode(new TreeNode(11, "l", true));
+            root.addSubNode(inner);
+            inner.addSubNode(new TreeNode(13, "c", true));
+            root.addIntoSubNode(13, new TreeNode(14, "d", true));
+            Assert.Null(root.getSubNodeFromId(99));
+            Assert.Same(inner, root.getSubNodeFromIndex(1));
+            Assert.Equal(14, root.getSubNodeFromId(13).getSubNodeFromIndex(0).mIdContent);
+        }
+
+        // the w of light 0's position, which a light list set: 1 for a light at a point
+        private static float LightW()
+        {
+            var position = new float[4];
+            Gl.glGetLightfv(Gl.GL_LIGHT0, Gl.GL_POSITION, position);
+            return position[3];
         }
 
         [Fact]
@@ -100,6 +119,7 @@ namespace ZenriRel.Tests
                 // is (0, 1.2) at 0.1 a pixel from -3.25; the root's sphere (0.1) covers (32, 32)
                 Assert.NotEqual(0, CallList(layout, "mTreeList", -3.25f, 0.1f, 32, 44)[0]);
                 Assert.NotEqual(0, CallList(layout, "mTreeNodeList", -3.25f, 0.1f, 32, 32)[0]);
+                Assert.Equal(1f, LightW());
             });
         }
 
@@ -119,6 +139,7 @@ namespace ZenriRel.Tests
                 // -115, in pixel column 3 at 4 a pixel from -128; the root's sphere (0.3) as above
                 Assert.NotEqual(0, CallList(layout, "mTreeList", -128, 4, 3, 32)[0]);
                 Assert.NotEqual(0, CallList(layout, "mTreeNodeList", -3.25f, 0.1f, 32, 32)[0]);
+                Assert.Equal(1f, LightW());
             });
         }
 

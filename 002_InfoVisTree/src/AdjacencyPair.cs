@@ -46,9 +46,9 @@ namespace InfoVis.Tree
 
             for (int k = 0; k <= n; ++k)
             {
-                int nk = 1;
-                // Multiplies n down to k+1, then divides by (n-k)!; each partial division is
-                // exact, but the running product overflows int for large n.
+                double nk = 1;
+                // Multiplies n down to k+1, then divides by (n-k)!; in double, as the running
+                // product overflows int from n = 13 on.
                 for (int a = n; a >= k + 1; --a)
                 {
                     nk *= a;
@@ -57,7 +57,7 @@ namespace InfoVis.Tree
                 {
                     nk /= b;
                 }
-                C.Add(nk);
+                C.Add((int)System.Math.Round(nk));
             }
 
             return C;

@@ -112,9 +112,9 @@ namespace InfoVis.Tree
             Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_DIFFUSE, light1_ambient);
             float[] light1_diffuse = { 1, 1, 1, 1.0f };
             Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_SPECULAR, light1_diffuse);
-            float[] light1_specular = { 1, 1, 1 };
+            float[] light1_specular = { 1, 1, 1, 1.0f };
             Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_AMBIENT, light1_specular);
-            float[] light1_position = { 0.0f, 5.0f, -20.0f };
+            float[] light1_position = { 0.0f, 5.0f, -20.0f, 1.0f };
             Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_POSITION, light1_position);
             mTree.mRootNodeContent.draw();
 

@@ -141,63 +141,68 @@ namespace InfoVis.Tree
         // loads a tree structure from a specific file
         public static Tree loadFromFile(string fileURI)
         {
-            // The file is locked against other readers until the streams are closed; an exception
-            // while reading leaves them open.
+            // The file is locked against other readers until the streams are closed, which they
+            // are also when a line fails to parse.
             FileStream fileStream = new FileStream(fileURI, FileMode.Open, FileAccess.Read, FileShare.None);
             StreamReader streamReader = new StreamReader(fileStream);
 
             Dictionary<int, TreeNode> mTreeNodes = new Dictionary<int,TreeNode>();
             List<adjacencyPair> mAdjacencyPairs = new List<adjacencyPair>();
 
-            string line;
-            // Node lines ("id name") end at an "inheritance" line; a missing marker makes ReadLine
-            // return null and Equals throw.
-            while (!(line = streamReader.ReadLine()).Equals("inheritance"))
+            try
             {
-                string[] lines = line.Split(' ');
-                int tmpId = int.Parse(lines[0]);
-                mTreeNodes.Add(tmpId, new TreeNode(tmpId, lines[1]));
-            }
-            // Parent-child lines end at an "adjacency" line; pairs naming unknown ids are skipped.
-            while (!(line = streamReader.ReadLine()).Equals("adjacency"))
-            {
-                string[] lines = line.Split(' ');
-                int parentId = int.Parse(lines[0]);
-                int childId = int.Parse(lines[1]);
-                
-                TreeNode parent, child;
-                mTreeNodes.TryGetValue(parentId, out parent);
-                if (parent == null)
-                    continue;
-                
-                mTreeNodes.TryGetValue(childId, out child);
-                if (child == null)
-                    continue;
-
-                // A child given twice under the same parent throws in Dictionary.Add.
-                parent.addSubNode(child);
-            }
-            // Link lines run until the end of the file or an empty line; links to unknown ids are
-            // dropped.
-            while ((line = streamReader.ReadLine()) != null && !line.Equals(""))
-            {
-                string[] lines = line.Split(' ');
-                int startId = int.Parse(lines[0]);
-                int endId = int.Parse(lines[1]);
-
-                adjacencyPair adj = new adjacencyPair();
-                TreeNode startNode, endNode;
-                if (mTreeNodes.TryGetValue(startId, out startNode) && mTreeNodes.TryGetValue(endId, out endNode))
+                string line;
+                // Node lines ("id name") end at an "inheritance" line; a missing marker makes ReadLine
+                // return null and Equals throw.
+                while (!(line = streamReader.ReadLine()).Equals("inheritance"))
                 {
-                    startNode.addAdjacent(endNode);
-                    adj.start = startNode;
-                    adj.end = endNode;
-                    mAdjacencyPairs.Add(adj);
+                    string[] lines = line.Split(' ');
+                    int tmpId = int.Parse(lines[0]);
+                    mTreeNodes.Add(tmpId, new TreeNode(tmpId, lines[1]));
+                }
+                // Parent-child lines end at an "adjacency" line; pairs naming unknown ids are skipped.
+                while (!(line = streamReader.ReadLine()).Equals("adjacency"))
+                {
+                    string[] lines = line.Split(' ');
+                    int parentId = int.Parse(lines[0]);
+                    int childId = int.Parse(lines[1]);
+                
+                    TreeNode parent, child;
+                    mTreeNodes.TryGetValue(parentId, out parent);
+                    if (parent == null)
+                        continue;
+                
+                    mTreeNodes.TryGetValue(childId, out child);
+                    if (child == null)
+                        continue;
+
+                    // A child given twice under the same parent throws in Dictionary.Add.
+                    parent.addSubNode(child);
+                }
+                // Link lines run until the end of the file or an empty line; links to unknown ids are
+                // dropped.
+                while ((line = streamReader.ReadLine()) != null && !line.Equals(""))
+                {
+                    string[] lines = line.Split(' ');
+                    int startId = int.Parse(lines[0]);
+                    int endId = int.Parse(lines[1]);
+
+                    adjacencyPair adj = new adjacencyPair();
+                    TreeNode startNode, endNode;
+                    if (mTreeNodes.TryGetValue(startId, out startNode) && mTreeNodes.TryGetValue(endId, out endNode))
+                    {
+                        startNode.addAdjacent(endNode);
+                        adj.start = startNode;
+                        adj.end = endNode;
+                        mAdjacencyPairs.Add(adj);
+                    }
                 }
             }
-
-            streamReader.Close();
-            fileStream.Close();
+            finally
+            {
+                streamReader.Close();
+                fileStream.Close();
+            }
 
             TreeNode rootNode;
             // The root must have id 0; otherwise the tree gets a null root.

@@ -154,9 +154,9 @@ namespace InfoVis.Tree
                 Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_DIFFUSE, ambientLight);
                 float[] diffuseLight = new float[] { 1.0f, 1.0f, 1.0f, 1.0f };
                 Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_SPECULAR, diffuseLight);
-                float[] specularLight = new float[] { 1.0f, 1.0f, 1.0f };
+                float[] specularLight = new float[] { 1.0f, 1.0f, 1.0f, 1.0f };
                 Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_AMBIENT, specularLight);
-                float[] lightPos = new float[] { 0.0f, 5.0f, -20.0f };
+                float[] lightPos = new float[] { 0.0f, 5.0f, -20.0f, 1.0f };
                 Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_POSITION, lightPos);
 
                 // Spheres are compiled into the list once, so moving nodes requires regenerating

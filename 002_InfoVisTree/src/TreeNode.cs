@@ -38,11 +38,8 @@ namespace InfoVis.Tree
             mName = m_Name;
             mIsLeaf = m_IsLeaf;
 
-            // only create map if needed
-            if (!mIsLeaf)
-            {
-                mSubNodes = new Dictionary<int, TreeNode>();
-            }
+            // The child map is always created, so leaves can take children and be searched.
+            mSubNodes = new Dictionary<int, TreeNode>();
 
             mAdjacents = new Dictionary<int, TreeNode>();
             mSphereSize = 0.1f;
@@ -197,9 +194,8 @@ namespace InfoVis.Tree
         public TreeNode getSubNodeFromIndex(int index)
         {
             TreeNode subNode = null;
-            // Only leaves look up a child here, and the index is used as a dictionary key, not as
-            // a position.
-            if (mIsLeaf)
+            // Only inner nodes look up a child here; the index is the child's position.
+            if (!mIsLeaf)
             {
                 if (mSubNodes.Count - 1 < index)
                 {
@@ -207,7 +203,7 @@ namespace InfoVis.Tree
                 }
                 else
                 {
-                    subNode = mSubNodes[index];
+                    subNode = mSubNodes.Values.ElementAt(index);
                 }
             }
 
