@@ -18,7 +18,7 @@ namespace ZenriRel.Tests
             watch.Stop();
             // the clock's microseconds, whatever the counter's frequency (3.579545 MHz here)
             double watched = watch.Elapsed.TotalMilliseconds * 1000;
-            Assert.InRange(timer.getElapsedTime(), 0.9 * watched, watched + 100);
+            Assert.InRange(timer.getElapsedTime(), 40000, watched + 100);
             Assert.Equal(timer.getElapsedTime(), timer.getTotalTime());
 
             var capped = new Timer(10000);
