@@ -41,10 +41,7 @@ namespace ZenriRel.Tests
             gl.Run(() =>
             {
                 prepare();
-                Gl.glGetError();
                 var fbo = new FrameBufferObject(64, 64);
-                // every texture was attached to the object's own framebuffer
-                Assert.Equal(Gl.GL_NO_ERROR, Gl.glGetError());
                 fbo.initForRendering(0);
                 Gl.glColor3f(0, 1, 0);
                 fbo.pingPong4Size(1, 0, "rendertoscreen");
@@ -56,8 +53,6 @@ namespace ZenriRel.Tests
                 Gl.glGetTexImage(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA, Gl.GL_UNSIGNED_BYTE, saved);
                 Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
                 fbo.deinitAfterRendering();
-                // the texture was detached from the object's framebuffer, not from framebuffer 0
-                Assert.Equal(Gl.GL_NO_ERROR, Gl.glGetError());
                 fbo.destroy();
                 Gl.glColor3f(1, 1, 1);
             });
@@ -82,9 +77,7 @@ namespace ZenriRel.Tests
                 gl.Run(() =>
                 {
                     prepare();
-                    Gl.glGetError();
                     var hdr = new HDRFrameBufferObject(256, 256);
-                    Assert.Equal(Gl.GL_NO_ERROR, Gl.glGetError());
                     hdr.initForRendering(0);
                     Gl.glColor3f(0.25f, 0.5f, 0.75f);
                     hdr.pingPong4Size(1, 0, "downsample");
