@@ -152,21 +152,21 @@ namespace ZenriRel.Audio
         public void step()
         {
             FMOD.RESULT result;
-            FMOD.VECTOR vel = listenerat; 
-            FMOD.VECTOR forward = listenerup; 
-            FMOD.VECTOR temp;
-            temp = new FMOD.VECTOR();
+            FMOD.VECTOR forward = listenerat; 
+            FMOD.VECTOR up = listenerup; 
+            FMOD.VECTOR vel;
+            vel = new FMOD.VECTOR();
             // The elapsed microseconds get +1 so that dt is never zero and the velocity division
             // below stays finite.
-            float currenttime = Singleton<EngineCore>.Instance.mTimerContent.getElapsedTime()+1;
+            float elapsedtime = Singleton<EngineCore>.Instance.mTimerContent.getElapsedTime()+1;
             
-            float dt=currenttime/10000.0f;
+            float dt=elapsedtime/10000.0f;
 
             // Listener velocity is taken as the change in position between steps. For example,
             // 16000 microseconds gives dt 1.6001, so the scale is about 625.
-            temp.x = (listenerpos.x - lastpos.x) * (1000 / dt);
-            temp.y = (listenerpos.y - lastpos.y) * (1000 / dt);
-            temp.z = (listenerpos.z - lastpos.z) * (1000 / dt);
+            vel.x = (listenerpos.x - lastpos.x) * (1000 / dt);
+            vel.y = (listenerpos.y - lastpos.y) * (1000 / dt);
+            vel.z = (listenerpos.z - lastpos.z) * (1000 / dt);
 
             // Must be stored after the velocity is computed so the next step measures movement
             // since this one.
@@ -174,7 +174,7 @@ namespace ZenriRel.Audio
 
             // Arguments in order are position, velocity, forward and up, so the at vector goes to
             // the forward slot and the up vector to the last slot.
-            result = system.set3DListenerAttributes(0, ref listenerpos, ref temp, ref vel, ref forward);
+            result = system.set3DListenerAttributes(0, ref listenerpos, ref vel, ref forward, ref up);
             ERRCHECK(result);
 
 

@@ -319,7 +319,7 @@ namespace ZenriRel.Base
                     }
                 default:
                     {
-                        return new Vector3(); ;
+                        return new Vector3();
                     }
             }
         }
@@ -336,7 +336,7 @@ namespace ZenriRel.Base
                 case ("elapsedtime"):
                     {
                         // The timer value is divided by 1,000,000, so 2,500,000 becomes 2.5.
-                        return (float)(mTimer.getElapsedTime() / 1000000.0f);
+                        return mTimer.getElapsedTime() / 1000000.0f;
                     }
                 case ("adaptedlum"):
                     {
@@ -345,9 +345,7 @@ namespace ZenriRel.Base
                     }
                 case ("cameraheight"):
                     {
-                        float pom = mRenderStateManager.mCameraHeightContent;
-
-                        return pom;
+                        return mRenderStateManager.mCameraHeightContent;
                     }
                 case ("middlegray"):
                     {

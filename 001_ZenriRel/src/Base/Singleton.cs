@@ -43,8 +43,7 @@ namespace ZenriRel.Base
        {  
              // The runtime runs this constructor at most once per closed type T, so
              // Singleton<Timer> and Singleton<EngineCore> each hold their own instance.
-             object temp = new T();  
-             instance=(T)temp;     
+             instance = new T();
        }
     }
 }

@@ -213,8 +213,8 @@ namespace ZenriRel.Graphics
             {
                 // The light count is capped at 8 because only lightinfo0 to lightinfo7 are looked
                 // up. For example, 11 visible lights give 8, and 3 give 3.
-                vpNumLights.mEngineParam = Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count < 8 ? 
-                    Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count : 8;
+                vpNumLights.mEngineParam = Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count < lightInfoKeyWordName.Length ? 
+                    Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count : lightInfoKeyWordName.Length;
                 vpNumLights.setParameter();
                 // The declared lightinfo parameters are in slot order, so the loop stops at the
                 // first one whose slot has no visible light, or at the end of the list.
@@ -292,8 +292,8 @@ namespace ZenriRel.Graphics
             // same way.
             if (fpNumLights != null)
             {
-                fpNumLights.mEngineParam = Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count < 8 ?
-                    Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count : 8;
+                fpNumLights.mEngineParam = Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count < lightInfoKeyWordName.Length ?
+                    Singleton<EngineCore>.Instance.mCurrentVisibleLightsContent.Count : lightInfoKeyWordName.Length;
                 fpNumLights.setParameter();
                 for (int i = 0; i < fpLightParameters.Count && fpLightParameters[i].index < fpNumLights.mEngineParam; i++)
                 {
@@ -395,9 +395,7 @@ namespace ZenriRel.Graphics
                     }
                 }
 
-                // The count of 8 must match the length of lightInfoKeyWordName. A larger count
-                // would index past the end of the array.
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < lightInfoKeyWordName.Length; i++)
                 {
                     IntPtr param;
                     if (Cg.cgIsParameter(param = Cg.cgGetNamedParameter(cgVertexProgram, lightInfoKeyWordName[i])))
@@ -469,7 +467,7 @@ namespace ZenriRel.Graphics
                     }
                 }
 
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < lightInfoKeyWordName.Length; i++)
                 {
                     IntPtr param;
                     if (Cg.cgIsParameter(param = Cg.cgGetNamedParameter(cgFragmentProgram, lightInfoKeyWordName[i])))

@@ -464,18 +464,18 @@ namespace ZenriRel.Graphics
             // Normalized device coordinates span 2 units across mWidth pixels, so 128 / mWidth
             // units equals 64 pixels. Example: with mWidth 1024 this gives -1 + 0.125 = -0.875, so
             // the quad ends 64 pixels in from the left.
-            float width = (float)(-1.0 + (128.0 / (float)mWidth));
-            float height = (float)(-1.0 + (128.0 / (float)mHeight));
+            float endx = (float)(-1.0 + (128.0 / mWidth));
+            float endy = (float)(-1.0 + (128.0 / mHeight));
 
             Gl.glBegin(Gl.GL_QUADS);
             Gl.glTexCoord2i(0, 0);
             Gl.glVertex2f(-1f, -1f);
             Gl.glTexCoord2i(mWidth / 4, 0);
-            Gl.glVertex2f(width, -1.0f);
+            Gl.glVertex2f(endx, -1.0f);
             Gl.glTexCoord2i(mWidth / 4, mHeight / 4);
-            Gl.glVertex2f(width, height);
+            Gl.glVertex2f(endx, endy);
             Gl.glTexCoord2i(0, mHeight / 4);
-            Gl.glVertex2f(-1f, height);
+            Gl.glVertex2f(-1f, endy);
             Gl.glEnd();
 
             eff.disableVertexProgram();
@@ -514,18 +514,18 @@ namespace ZenriRel.Graphics
 
             // 32 / mWidth normalized units equals 16 pixels, following the same scaling as the
             // 64-pixel pass.
-            float width = (float)(-1.0 + (32.0 / (float)mWidth));
-            float height = (float)(-1.0 + (32.0 / (float)mHeight));
+            float endx = (float)(-1.0 + (32.0 / mWidth));
+            float endy = (float)(-1.0 + (32.0 / mHeight));
 
             Gl.glBegin(Gl.GL_QUADS);
             Gl.glTexCoord2i(0, 0);
             Gl.glVertex2f(-1f, -1f);
             Gl.glTexCoord2i(64, 0);
-            Gl.glVertex2f(width, -1.0f);
+            Gl.glVertex2f(endx, -1.0f);
             Gl.glTexCoord2i(64, 64);
-            Gl.glVertex2f(width, height);
+            Gl.glVertex2f(endx, endy);
             Gl.glTexCoord2i(0, 64);
-            Gl.glVertex2f(-1f, height);
+            Gl.glVertex2f(-1f, endy);
             Gl.glEnd();
 
             eff.disableVertexProgram();
@@ -563,18 +563,18 @@ namespace ZenriRel.Graphics
             eff.enableFragmentProgram(samplers);
 
             // 8 / mWidth normalized units equals 4 pixels.
-            float width = (float)(-1.0 + (8.0 / (float)mWidth));
-            float height = (float)(-1.0 + (8.0 / (float)mHeight));
+            float endx = (float)(-1.0 + (8.0 / mWidth));
+            float endy = (float)(-1.0 + (8.0 / mHeight));
 
             Gl.glBegin(Gl.GL_QUADS);
             Gl.glTexCoord2i(0, 0);
             Gl.glVertex2f(-1f, -1f);
             Gl.glTexCoord2i(16, 0);
-            Gl.glVertex2f(width, -1.0f);
+            Gl.glVertex2f(endx, -1.0f);
             Gl.glTexCoord2i(16, 16);
-            Gl.glVertex2f(width, height);
+            Gl.glVertex2f(endx, endy);
             Gl.glTexCoord2i(0, 16);
-            Gl.glVertex2f(-1f, height);
+            Gl.glVertex2f(-1f, endy);
             Gl.glEnd();
 
             eff.disableVertexProgram();
@@ -616,18 +616,18 @@ namespace ZenriRel.Graphics
             eff.enableFragmentProgram(samplers);
 
             // 2 / mWidth normalized units equals exactly one pixel.
-            float width = (float)(-1.0 + (2.0 / (float)mWidth));
-            float height = (float)(-1.0 + (2.0 / (float)mHeight));
+            float endx = (float)(-1.0 + (2.0 / mWidth));
+            float endy = (float)(-1.0 + (2.0 / mHeight));
 
             Gl.glBegin(Gl.GL_QUADS);
             Gl.glTexCoord2i(0, 0);
             Gl.glVertex2f(-1f, -1f);
             Gl.glTexCoord2i(4, 0);
-            Gl.glVertex2f(width, -1.0f);
+            Gl.glVertex2f(endx, -1.0f);
             Gl.glTexCoord2i(4, 4);
-            Gl.glVertex2f(width, height);
+            Gl.glVertex2f(endx, endy);
             Gl.glTexCoord2i(0, 4);
-            Gl.glVertex2f(-1f, height);
+            Gl.glVertex2f(-1f, endy);
             Gl.glEnd();
 
             eff.disableVertexProgram();
@@ -673,17 +673,17 @@ namespace ZenriRel.Graphics
             samplers = new int[1] { textures[sourcetex] };
             eff.enableFragmentProgram(samplers);
 
-            float width = (float)(-1.0 + (2.0 / (float)mWidth));
-            float height = (float)(-1.0 + (2.0 / (float)mHeight));
+            float endx = (float)(-1.0 + (2.0 / mWidth));
+            float endy = (float)(-1.0 + (2.0 / mHeight));
             Gl.glBegin(Gl.GL_QUADS);
             Gl.glTexCoord2i(0, 0);
             Gl.glVertex2f(-1f, -1f);
             Gl.glTexCoord2i(1, 0);
-            Gl.glVertex2f(width, -1.0f);
+            Gl.glVertex2f(endx, -1.0f);
             Gl.glTexCoord2i(1, 1);
-            Gl.glVertex2f(width, height);
+            Gl.glVertex2f(endx, endy);
             Gl.glTexCoord2i(0, 1);
-            Gl.glVertex2f(-1f, height);
+            Gl.glVertex2f(-1f, endy);
             Gl.glEnd();
 
             eff.disableVertexProgram();
@@ -919,18 +919,18 @@ namespace ZenriRel.Graphics
             samplers = new int[1] { textures[sourcetex] };
             eff.enableFragmentProgram(samplers);
 
-            float width = (float)(-2.0 / (float)mWidth);
-            float height = (float)(-2.0 / (float)mHeight);
+            float endx = (float)(-2.0 / mWidth);
+            float endy = (float)(-2.0 / mHeight);
 
             Gl.glBegin(Gl.GL_QUADS);
             Gl.glTexCoord2i(mWidth - 1, mHeight - 1);
-            Gl.glVertex2f(1 + width, 1 + height);
+            Gl.glVertex2f(1 + endx, 1 + endy);
             Gl.glTexCoord2i(mWidth, mHeight);
-            Gl.glVertex2f(1, 1 + height);
+            Gl.glVertex2f(1, 1 + endy);
             Gl.glTexCoord2i(mWidth, mHeight);
             Gl.glVertex2f(1, 1);
             Gl.glTexCoord2i(mWidth - 1, mHeight);
-            Gl.glVertex2f(1 + width, 1);
+            Gl.glVertex2f(1 + endx, 1);
             Gl.glEnd();
 
             eff.disableVertexProgram();
@@ -955,20 +955,20 @@ namespace ZenriRel.Graphics
 
         /// <summary>
         /// Moves the adapted luminance toward the latest measured value at a rate that depends on
-        /// frame time. Example: if temp is 1/60, then 60 * temp is 1 and the factor is 1 - 0.97 =
-        /// 0.03. Going from 0.2 toward 0.8, the result is 0.2 + 0.6 * 0.03 = 0.218. If temp is 0,
-        /// the factor is 0 and the value stays put. Larger steps approach a factor of 1, so the
-        /// value never overshoots the measured luminance.
+        /// frame time. Example: if adaptationtime is 1/60, then 60 * adaptationtime is 1 and the
+        /// factor is 1 - 0.97 = 0.03. Going from 0.2 toward 0.8, the result is 0.2 + 0.6 * 0.03 =
+        /// 0.218. If adaptationtime is 0, the factor is 0 and the value stays put. Larger steps
+        /// approach a factor of 1, so the value never overshoots the measured luminance.
         /// </summary>
         public void computeAdaptedLuminance()
         {
             // This has to run before the new value is computed, because newadaptation still holds
             // the previous call's result at this point. It is the starting point of the blend.
             lastframeluminance = newadaptation;
-            // The timer value is divided by 1,000,000 before use. The exponent 60 * temp therefore
-            // equals 1 when temp is 1/60.
-            float temp = (float)(Singleton<EngineCore>.Instance.mTimerContent.getElapsedTime() / 1000000.0f);
-            newadaptation = lastframeluminance + (currentframeluminance - lastframeluminance) * (float)(1.0 - System.Math.Pow(0.97f, 60f * temp));
+            // The timer value is divided by 1,000,000 before use. The exponent 60 * adaptationtime
+            // therefore equals 1 when adaptationtime is 1/60.
+            float adaptationtime = Singleton<EngineCore>.Instance.mTimerContent.getElapsedTime() / 1000000.0f;
+            newadaptation = lastframeluminance + (currentframeluminance - lastframeluminance) * (float)(1.0 - System.Math.Pow(0.97f, 60f * adaptationtime));
             // The blended value is published for the tone-mapping pass. currentframeluminance is
             // only refreshed by the 1-pixel passes, so it must run before this.
             Singleton<EngineCore>.Instance.mRenderStateManagerContent.mAdaptedLumContent = newadaptation;

@@ -104,9 +104,9 @@ public class HDRFrameBufferObject
 		// The width and height come from the fields, so this call is only valid after the
 		// constructor has set them.
 		Gl.glTexImage2D(Gl.GL_TEXTURE_RECTANGLE_ARB, 0, Gl.GL_DEPTH24_STENCIL8_EXT, mWidth, mHeight, 0, Gl.GL_DEPTH_STENCIL_EXT, Gl.GL_UNSIGNED_INT_24_8_EXT, System.IntPtr.Zero);
-		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_NEAREST);
-		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, (int) Gl.GL_NEAREST);
-		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_S, (int) Gl.GL_CLAMP_TO_EDGE);
+		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_NEAREST);
+		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_NEAREST);
+		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_S, Gl.GL_CLAMP_TO_EDGE);
 		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_T, Gl.GL_CLAMP_TO_EDGE);
 		Gl.glFramebufferTexture2DEXT(Gl.GL_FRAMEBUFFER_EXT, Gl.GL_DEPTH_ATTACHMENT_EXT, Gl.GL_TEXTURE_RECTANGLE_ARB, stencilbuffer, 0);
 		Gl.glFramebufferTexture2DEXT(Gl.GL_FRAMEBUFFER_EXT, Gl.GL_STENCIL_ATTACHMENT_EXT, Gl.GL_TEXTURE_RECTANGLE_ARB, stencilbuffer, 0);
@@ -124,10 +124,10 @@ public class HDRFrameBufferObject
 		// passes depend on, and alpha, where the final pass reads the luminance. No data is
 		// uploaded; the storage is only reserved.
 		Gl.glTexImage2D(Gl.GL_TEXTURE_RECTANGLE_ARB, 0, Gl.GL_RGBA16F_ARB, mWidth, mHeight, 0, Gl.GL_RGBA, Gl.GL_HALF_FLOAT_ARB, System.IntPtr.Zero);
-		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_S, (int)Gl.GL_CLAMP_TO_EDGE);
-		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_T, (int)Gl.GL_CLAMP_TO_EDGE);
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_LINEAR);
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, (int) Gl.GL_LINEAR);
+		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_S, Gl.GL_CLAMP_TO_EDGE);
+		Gl.glTexParameterf(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_WRAP_T, Gl.GL_CLAMP_TO_EDGE);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_LINEAR);
 		// Texture number n goes to colour attachment n.
 		Gl.glFramebufferTexture2DEXT(Gl.GL_FRAMEBUFFER_EXT, (Gl.GL_COLOR_ATTACHMENT0_EXT+number), Gl.GL_TEXTURE_RECTANGLE_ARB, textureout, 0);
 		checkFBOStatus();
@@ -198,8 +198,8 @@ public class HDRFrameBufferObject
 		Gl.glGetError();
 		// This filter setting applies to the rectangle texture bound on the active unit at this
 		// moment.
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_LINEAR);
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, (int) Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_LINEAR);
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableCulling();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableZWrite();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.loadIdentities();
@@ -237,8 +237,8 @@ public class HDRFrameBufferObject
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.clearColorDepthStencilBuffer();
 		currentTexture = textures[targettex];
 		Gl.glGetError();
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_LINEAR);
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, (int) Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_LINEAR);
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableCulling();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableZWrite();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.loadIdentities();
@@ -278,8 +278,8 @@ public class HDRFrameBufferObject
 		Gl.glFramebufferTexture2DEXT(Gl.GL_FRAMEBUFFER_EXT, Gl.GL_COLOR_ATTACHMENT0_EXT+targettex, Gl.GL_TEXTURE_RECTANGLE_ARB, textures[targettex], 0);
 		Gl.glDrawBuffer(Gl.GL_COLOR_ATTACHMENT0_EXT+targettex);
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.clearColorDepthStencilBuffer();
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_LINEAR);
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, (int) Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_LINEAR);
 		currentTexture = textures[targettex];
 		Gl.glGetError();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableCulling();
@@ -319,8 +319,8 @@ public class HDRFrameBufferObject
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.clearColorDepthStencilBuffer();
 		currentTexture = textures[targettex];
 		Gl.glGetError();
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_LINEAR);
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, (int) Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_LINEAR);
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableCulling();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableZWrite();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.loadIdentities();
@@ -490,8 +490,8 @@ public class HDRFrameBufferObject
 		Gl.glDrawBuffer(Gl.GL_COLOR_ATTACHMENT0_EXT+targettex);
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.clearColorDepthStencilBuffer();
 		// Nearest filtering keeps neighbouring texels from blending into the single output pixel.
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_NEAREST);
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, (int) Gl.GL_NEAREST);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_NEAREST);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_NEAREST);
 		currentTexture = textures[targettex];
 		Gl.glGetError();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableCulling();
@@ -545,8 +545,8 @@ public class HDRFrameBufferObject
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.clearColorDepthStencilBuffer();
 		currentTexture = textures[targettex];
 		Gl.glGetError();
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, (int) Gl.GL_NEAREST);
-		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, (int) Gl.GL_NEAREST);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_NEAREST);
+		Gl.glTexParameteri(Gl.GL_TEXTURE_RECTANGLE_ARB, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_NEAREST);
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableCulling();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.disableZWrite();
 		Singleton<EngineCore>.Instance.mRenderStateManagerContent.loadIdentities();
@@ -784,7 +784,7 @@ public class HDRFrameBufferObject
 		lastframeluminance = newadaptation;
 		// The timer value is divided by 1000000 before it goes into the exponent. The frame-rate
 		// independence depends on this scale matching the timer's unit.
-		float adaptationtime = (float)(Singleton<EngineCore>.Instance.mTimerContent.getElapsedTime()/1000000f);
+		float adaptationtime = Singleton<EngineCore>.Instance.mTimerContent.getElapsedTime()/1000000f;
 		// The factor stays in 0..1 for non-negative elapsed time, so the result lies between the
 		// old adaptation and the current luminance. At zero elapsed time it does not change.
 		newadaptation = lastframeluminance + ((currentframeluminance - lastframeluminance) * (float)(1.00f - System.Math.Pow(0.97f, 60*adaptationtime)));

@@ -87,11 +87,11 @@ namespace ZenriRel.Graphics
 
             string effectLine = m_Instance.scriptContent.textContent[0];
             string effectName = effectLine.Split(' ')[1].Replace("\"", "").Replace(";", "");
-            string shadowLine = m_Instance.scriptContent.textContent[1].Replace(";", "");
+            string passLine = m_Instance.scriptContent.textContent[1].Replace(";", "");
             Effect effect = Singleton<EngineCore>.Instance.effMgrContent.getValue(effectName);
             Image[] images = null;
 
-            switch(shadowLine)
+            switch(passLine)
             {
                 case "shadowvolume": break;
 

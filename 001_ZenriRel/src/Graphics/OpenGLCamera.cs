@@ -15,7 +15,7 @@ namespace ZenriRel.Graphics
         private Vector3 mFocusPoint;
         private int mHeight;
         private int mWidth;
-        private float mFov;
+        private float mAspectRatio;
         private bool mIsOrtho;
 
         /// <summary>
@@ -28,10 +28,10 @@ namespace ZenriRel.Graphics
         {
             mWidth = m_Width;
             mHeight = m_Height;
-            // This is integer division, so for 800 by 600 mFov becomes 1. setView below uses a
-            // fixed 50 degrees and never reads mFov.
+            // This is integer division, so for 800 by 600 mAspectRatio becomes 1. setView below
+            // computes its own aspect ratio and never reads mAspectRatio.
             if (mHeight != 0)
-                mFov = mWidth / mHeight;
+                mAspectRatio = mWidth / mHeight;
             mIsOrtho = m_isOrtho;
             // The camera starts 20 units down the negative z axis and looks at the origin.
             mCamPos = new Vector3(0, 0, -20);
@@ -113,7 +113,7 @@ namespace ZenriRel.Graphics
                 // setView runs again.
                 mHeight = value;
                 if (mHeight != 0)
-                    mFov = mWidth / mHeight;
+                    mAspectRatio = mWidth / mHeight;
             }
         }
         /// <summary>
@@ -129,7 +129,7 @@ namespace ZenriRel.Graphics
             {
                 mWidth = value;
                 if (mHeight != 0)
-                    mFov = mWidth / mHeight;
+                    mAspectRatio = mWidth / mHeight;
             }
         }
     }

@@ -44,7 +44,7 @@ namespace ZenriRel.Graphics
 				this.indexed = value;
 			}
 		}
-		/// <summary> index array, if 'indexBool' is set to true </summary>
+		/// <summary> index array, if 'indexed' is set to true </summary>
 		public int[] indicesContent
 		{
 			get

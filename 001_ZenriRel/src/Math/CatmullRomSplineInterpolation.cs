@@ -90,7 +90,7 @@ namespace ZenriRel.Math
             // The trailing phantom point is overwritten with the new point, and a new phantom
             // point is appended after it.
             int i = mPoints.Count - 1;
-            mPoints[i] = new Vector4(m_Point, (float)(mPoints[mPoints.Count - 2].w + 1000000.0f));
+            mPoints[i] = new Vector4(m_Point, mPoints[mPoints.Count - 2].w + 1000000.0f);
 
             Vector4 newPoint = new Vector4(mPoints[i] + (mPoints[i] - mPoints[i - 1]));
             newPoint.w = mPoints[i].w + 1.0f;
@@ -150,7 +150,7 @@ namespace ZenriRel.Math
             Vector3 t3 = p3.toVector3();
 
             float timeInterval = p2.w - p1.w;
-            float catmullInterpFactor = (float)(m_time - p1.w) / timeInterval;
+            float catmullInterpFactor = (m_time - p1.w) / timeInterval;
             // A tension of 0.5 gives the standard Catmull-Rom spline; the weights go through t1 at
             // s = 0 and t2 at s = 1.
             float tau = 0.5f;

@@ -111,11 +111,10 @@ namespace ZenriRel.Math
             // u runs from 0 at p1 to 1 at p2. For example, with dt = 1e6 and t = 250000, u is
             // 0.25.
             float u = t/dt;
-            float u3 = u;
             // Cubic Hermite basis functions. At u=0 the result is p1, and at u=1 it is p2. The
             // tangents t1 and t2 are used unscaled by dt.
-            erg = ((p1*(2*(System.Math.Pow(u3, 3)) - 3*(System.Math.Pow(u3, 2)) + 1)) + (p2*(-2*(System.Math.Pow(u3, 3)) + 3*(System.Math.Pow(u3, 2)))) +
-                   (t1*(System.Math.Pow(u3, 3) - 2*(System.Math.Pow(u3, 2)) + u3)) + (t2*(System.Math.Pow(u3, 3) - (System.Math.Pow(u3, 2)))));
+            erg = ((p1*(2*(System.Math.Pow(u, 3)) - 3*(System.Math.Pow(u, 2)) + 1)) + (p2*(-2*(System.Math.Pow(u, 3)) + 3*(System.Math.Pow(u, 2)))) +
+                   (t1*(System.Math.Pow(u, 3) - 2*(System.Math.Pow(u, 2)) + u)) + (t2*(System.Math.Pow(u, 3) - (System.Math.Pow(u, 2)))));
             return erg;
         }
 

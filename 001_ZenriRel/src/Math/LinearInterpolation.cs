@@ -97,7 +97,7 @@ namespace ZenriRel.Math
 
             float timeInterval = p2.w - p1.w;
             // For points at times 0 and 1,000,000, a time of 250,000 gives a factor of 0.25.
-            float linearInterpFactor = (float)(m_time - p1.w) / timeInterval;
+            float linearInterpFactor = (m_time - p1.w) / timeInterval;
       
             Vector3 t1 = p1.toVector3();
             Vector3 t2 = (p2.toVector3() - p1.toVector3());
