@@ -108,12 +108,12 @@ namespace InfoVis.Tree
 
             Gl.glEnable(Gl.GL_LIGHTING);
             Gl.glEnable(Gl.GL_LIGHT0);
-            float[] light1_ambient = { 0.8f, 0.8f, 0.8f, 1.0f };
-            Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_DIFFUSE, light1_ambient);
-            float[] light1_diffuse = { 1, 1, 1, 1.0f };
-            Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_SPECULAR, light1_diffuse);
+            float[] light1_diffuse = { 0.8f, 0.8f, 0.8f, 1.0f };
+            Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_DIFFUSE, light1_diffuse);
             float[] light1_specular = { 1, 1, 1, 1.0f };
-            Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_AMBIENT, light1_specular);
+            Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_SPECULAR, light1_specular);
+            float[] light1_ambient = { 1, 1, 1, 1.0f };
+            Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_AMBIENT, light1_ambient);
             float[] light1_position = { 0.0f, 5.0f, -20.0f, 1.0f };
             Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_POSITION, light1_position);
             mTree.mRootNodeContent.draw();

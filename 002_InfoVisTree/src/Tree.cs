@@ -146,8 +146,8 @@ namespace InfoVis.Tree
             FileStream fileStream = new FileStream(fileURI, FileMode.Open, FileAccess.Read, FileShare.None);
             StreamReader streamReader = new StreamReader(fileStream);
 
-            Dictionary<int, TreeNode> mTreeNodes = new Dictionary<int,TreeNode>();
-            List<adjacencyPair> mAdjacencyPairs = new List<adjacencyPair>();
+            Dictionary<int, TreeNode> treeNodes = new Dictionary<int,TreeNode>();
+            List<adjacencyPair> adjacencyPairs = new List<adjacencyPair>();
 
             try
             {
@@ -156,23 +156,23 @@ namespace InfoVis.Tree
                 // return null and Equals throw.
                 while (!(line = streamReader.ReadLine()).Equals("inheritance"))
                 {
-                    string[] lines = line.Split(' ');
-                    int tmpId = int.Parse(lines[0]);
-                    mTreeNodes.Add(tmpId, new TreeNode(tmpId, lines[1]));
+                    string[] fields = line.Split(' ');
+                    int tmpId = int.Parse(fields[0]);
+                    treeNodes.Add(tmpId, new TreeNode(tmpId, fields[1]));
                 }
                 // Parent-child lines end at an "adjacency" line; pairs naming unknown ids are skipped.
                 while (!(line = streamReader.ReadLine()).Equals("adjacency"))
                 {
-                    string[] lines = line.Split(' ');
-                    int parentId = int.Parse(lines[0]);
-                    int childId = int.Parse(lines[1]);
+                    string[] fields = line.Split(' ');
+                    int parentId = int.Parse(fields[0]);
+                    int childId = int.Parse(fields[1]);
                 
                     TreeNode parent, child;
-                    mTreeNodes.TryGetValue(parentId, out parent);
+                    treeNodes.TryGetValue(parentId, out parent);
                     if (parent == null)
                         continue;
                 
-                    mTreeNodes.TryGetValue(childId, out child);
+                    treeNodes.TryGetValue(childId, out child);
                     if (child == null)
                         continue;
 
@@ -183,18 +183,18 @@ namespace InfoVis.Tree
                 // dropped.
                 while ((line = streamReader.ReadLine()) != null && !line.Equals(""))
                 {
-                    string[] lines = line.Split(' ');
-                    int startId = int.Parse(lines[0]);
-                    int endId = int.Parse(lines[1]);
+                    string[] fields = line.Split(' ');
+                    int startId = int.Parse(fields[0]);
+                    int endId = int.Parse(fields[1]);
 
                     adjacencyPair adj = new adjacencyPair();
                     TreeNode startNode, endNode;
-                    if (mTreeNodes.TryGetValue(startId, out startNode) && mTreeNodes.TryGetValue(endId, out endNode))
+                    if (treeNodes.TryGetValue(startId, out startNode) && treeNodes.TryGetValue(endId, out endNode))
                     {
                         startNode.addAdjacent(endNode);
                         adj.start = startNode;
                         adj.end = endNode;
-                        mAdjacencyPairs.Add(adj);
+                        adjacencyPairs.Add(adj);
                     }
                 }
             }
@@ -206,9 +206,9 @@ namespace InfoVis.Tree
 
             TreeNode rootNode;
             // The root must have id 0; otherwise the tree gets a null root.
-            mTreeNodes.TryGetValue(0, out rootNode);
+            treeNodes.TryGetValue(0, out rootNode);
 
-            return new Tree(rootNode, mAdjacencyPairs);
+            return new Tree(rootNode, adjacencyPairs);
         }
     }
 }

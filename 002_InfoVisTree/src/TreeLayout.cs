@@ -180,9 +180,9 @@ namespace InfoVis.Tree
         // traverses the whole tree for a given id to determine the own tree node bundling list
         public List<TreeNode> traverseForNode(int m_Id)
         {
-            List<TreeNode> mTraversal = new List<TreeNode>();
-            mTree.mRootNodeContent.searchNode(mTraversal, m_Id);
-            return mTraversal;
+            List<TreeNode> traversal = new List<TreeNode>();
+            mTree.mRootNodeContent.searchNode(traversal, m_Id);
+            return traversal;
         }
 
         // calls the underlying adjacency for each line-building with the parameter b
@@ -192,9 +192,9 @@ namespace InfoVis.Tree
         }
 
         // ray picking for simple and figuring out the node under the mouse pointer
-        public string rayPick(Vector3 p_near, Vector3 p_nnear)
+        public string rayPick(Vector3 p_near, Vector3 p_far)
         {
-            Vector3 ray = p_nnear - p_near;
+            Vector3 ray = p_far - p_near;
             // rayPick in TreeNode assumes a unit ray for its distance test.
             ray.normalize();
 
@@ -209,9 +209,9 @@ namespace InfoVis.Tree
         }
 
         // ray-picking for selection
-        public TreeNode select(Vector3 p_near, Vector3 p_nnear)
+        public TreeNode select(Vector3 p_near, Vector3 p_far)
         {
-            Vector3 ray = p_nnear - p_near;
+            Vector3 ray = p_far - p_near;
             ray.normalize();
 
             return mTree.mRootNodeContent.rayPick(p_near, ray);

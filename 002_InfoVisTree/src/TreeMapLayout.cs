@@ -149,13 +149,12 @@ namespace InfoVis.Tree
                 Gl.glShadeModel(Gl.GL_SMOOTH);
                 Gl.glEnable(Gl.GL_LIGHTING);
                 Gl.glEnable(Gl.GL_LIGHT0);
-                float[] ambientLight = new float[] { 0.8f, 0.8f, 0.8f, 1.0f };
-                // The arrays' names do not match the light parameters they are given to.
-                Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_DIFFUSE, ambientLight);
-                float[] diffuseLight = new float[] { 1.0f, 1.0f, 1.0f, 1.0f };
-                Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_SPECULAR, diffuseLight);
+                float[] diffuseLight = new float[] { 0.8f, 0.8f, 0.8f, 1.0f };
+                Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_DIFFUSE, diffuseLight);
                 float[] specularLight = new float[] { 1.0f, 1.0f, 1.0f, 1.0f };
-                Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_AMBIENT, specularLight);
+                Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_SPECULAR, specularLight);
+                float[] ambientLight = new float[] { 1.0f, 1.0f, 1.0f, 1.0f };
+                Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_AMBIENT, ambientLight);
                 float[] lightPos = new float[] { 0.0f, 5.0f, -20.0f, 1.0f };
                 Gl.glLightfv(Gl.GL_LIGHT0, Gl.GL_POSITION, lightPos);
 

@@ -301,7 +301,7 @@ namespace InfoVis.Tree
             // Picks within 1.5 times the sphere radius. With a unit ray, (ray·u)² − (|u|² − R²) ≥
             // 0 means the ray line meets the enlarged sphere, including behind the ray origin.
             float o = (float)System.Math.Pow(mSphereSize * 1.5, 2d);
-            float r = (float)System.Math.Pow((double)(ray * u), 2d);
+            float r = (float)System.Math.Pow(ray * u, 2d);
             float b = u_ - o;
             r -= b;
 
